@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+public class ScoringScript : MonoBehaviour {
+
+    public TextMesh m_tx;
+
+	// Use this for initialization
+	void Start () {
+        m_tx = gameObject.GetComponent(typeof(TextMesh)) as TextMesh;
+	}
+    public void updateScoreAmount()
+    {
+		m_tx.text = string.Format(StringTable.getString(84), PlayerSystem.getInstance().getGameData().getScoreValue().ToString("N0"));
+    }
+
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.IO;
+using System.Security;
+using System.Xml.Serialization;
+
+public class StringTable 
+{
+	protected static string[] m_stringTable;
+	protected static List<string> m_Strings;
+	
+	public static void init()
+	{
+		m_Strings = new List<string>();
+		
+		TextAsset events =  LocalizationSystem.getStrTable("stringtable") as TextAsset;
+		
+		StringReader sr = new StringReader(events.text);
+		string strLine = null;
+		
+		while (true)
+		{
+			strLine = sr.ReadLine();
+			if(strLine != null && strLine != string.Empty)
+			{
+				strLine = strLine.Replace("\\n", "\n");
+				strLine = strLine.Trim();
+				m_Strings.Add(strLine);
+			}
+			else
+				break;
+		}
+		sr.Dispose();
+		Debug.Log("StringTable Count: " + m_Strings.Count);
+	}
+	
+	public static string getString( int index )
+	{
+		if(m_Strings.Count  > index)
+			return m_Strings[index];
+		return "Unknown";
+	}
+	private static void resetCache()
+	{
+		m_Strings.Clear();
+	}
+	
+	public static void switchLang()
+	{
+		resetCache();
+		TextAsset events =  LocalizationSystem.getStrTable("stringtable") as TextAsset;
+		
+		StringReader sr = new StringReader(events.text);
+		string strLine = null;
+		
+		while (true)
+		{
+			strLine = sr.ReadLine();
+			if(strLine != null && strLine != string.Empty)
+				m_Strings.Add(strLine.Replace("\\n", "\n"));
+			else
+				break;
+		}
+		sr.Dispose();
+		Debug.Log("StringTable Count: " + m_Strings.Count);
+	}
+}
