@@ -1,5 +1,5 @@
 using System;
-using GlobalDefination;
+using static GlobalDefination;
 using UnityEngine;
 
 public class BoostMenu : BeginGame

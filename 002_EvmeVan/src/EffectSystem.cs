@@ -372,16 +372,16 @@ public class EffectSystem : MonoBehaviour {
 
 	protected GameObject getUpgradeTileCombinedPrefab(TileScript.CELL_TYPE _type)
 	{
-		if (_type >= TileScript.CELL_TYPE.ALIEN_1 && _type <= TileScript.CELL_TYPE.ALIEN_MAX)
+		if (_type >= TileScript.CELL_TYPE.ALIEN_01 && _type <= TileScript.CELL_TYPE.ALIEN_08)
 		{
 			return m_combineEffPrefabAlien;
 		}
-		else if ((_type >= TileScript.CELL_TYPE.AMY && _type <= TileScript.CELL_TYPE.ROBO) || 
+		else if ((_type >= TileScript.CELL_TYPE.BUG_DAY_UP && _type <= TileScript.CELL_TYPE.BUG_DAY_FROZE) || 
 		          _type == TileScript.CELL_TYPE.COMBINED_FREEZEDBUG)
 		{
 			return m_combineEffPrefabBug;
 		}
-		else if (_type >= TileScript.CELL_TYPE.TEASEL && _type <= TileScript.CELL_TYPE.DAISY)
+		else if (_type >= TileScript.CELL_TYPE.FRUIT_01 && _type <= TileScript.CELL_TYPE.FRUIT_05)
 		{
 			return m_combineEffPrefabPlant;
 		}

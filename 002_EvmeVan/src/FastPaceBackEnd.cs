@@ -62,13 +62,13 @@ public class FastPaceBackEnd : MonoBehaviour {
         _maxUpgrade = false;
         _needSetup = true;
 
-        if (_type >= TileScript.CELL_TYPE.BASIC_ALIEN 
+        if (_type >= TileScript.CELL_TYPE.ALIEN_01 
             && _type < TileScript.CELL_TYPE.ALIEN_07) {
             _type++;
             if (_type == TileScript.CELL_TYPE.ALIEN_07) {
                 _type++;
             }
-        } else if (_type >= TileScript.CELL_TYPE.BASIC_FRUIT
+        } else if (_type >= TileScript.CELL_TYPE.FRUIT_01
             && _type < TileScript.CELL_TYPE.FRUIT_05) {
             _type++;
         } else if (_type == TileScript.CELL_TYPE.MINE_DAY) {

@@ -734,7 +734,7 @@ public class FastPaceBoard : BaseBoardSystem
             for (int x = 0; x < COL; x++)
             {
                 TileScript.CELL_TYPE _type = m_tileData[x, y].type;
-                if(_type >= TileScript.CELL_TYPE.CHERRY_08 && _type < TileScript.CELL_TYPE.RED_BERRY_SPECIAL_EVO)
+                if(_type >= TileScript.CELL_TYPE.ALIEN_01 && _type < TileScript.CELL_TYPE.ALIEN_08)
                 {
                     _temporaryList.Add(new Pos(x, y));
 

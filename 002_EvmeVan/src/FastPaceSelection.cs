@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using GlobalDefination;
+using static GlobalDefination;
 
 public class FastPaceSelection : BeginGame {
 	public SpriteButtonPowerSelectionEntry[] m_selectedPowerUps;
@@ -535,7 +535,7 @@ public class FastPaceSelection : BeginGame {
 			m_name.color = m_fontNormalColor;
 			m_desc.color = m_fontNormalColor;
 		}
-		if (LocalizationSystem.getCurrentLanguage () == Language.ENGLISH) {
+		if (LocalizationSystem.getCurrentLanguage () == LocalizationSystem.Languages.ENGLISH) {
 			m_name.text = _name.ToUpper ();
 			m_desc.text = _desc.ToUpper ();
 		}

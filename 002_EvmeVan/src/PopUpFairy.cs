@@ -29,7 +29,7 @@ public class PopUpFairy : PopUpBase
 		}
 		if (m_btnNo != null)
 		{
-			if (LocalizationSystem.getCurrentLanguage() == GlobalDefination.LanguageCode.ENGLISH)
+			if (LocalizationSystem.getCurrentLanguage() == LocalizationSystem.Languages.ENGLISH)
 			{
 				m_btnNo.setTextStr(StringTable.getString(130).ToUpper());
 			}
@@ -51,7 +51,7 @@ public class PopUpFairy : PopUpBase
 	{
 		if (_isGold)
 		{
-			if (LocalizationSystem.getCurrentLanguage() == GlobalDefination.LanguageCode.ENGLISH)
+			if (LocalizationSystem.getCurrentLanguage() == LocalizationSystem.Languages.ENGLISH)
 			{
 				m_textMesh.text = string.Format("{0} {1} {2}", StringTable.getString(320), _amount.ToString("N0"), StringTable.getString(275).ToUpper());
 			}

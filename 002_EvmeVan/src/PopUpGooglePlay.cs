@@ -94,7 +94,7 @@ public class PopUpGooglePlay : PopUpBase
 		if( _yes )
 		{
 			m_button.setTexture(false);
-			if( LocalizationSystem.getCurrentLanguage() == Language.english )
+			if( LocalizationSystem.getCurrentLanguage() == LocalizationSystem.Languages.ENGLISH )
 			{
 				m_playerName.text = GameAgent.Instance.getAccountName().ToUpper();
 				m_textMesh.text = StringTable.getString(StringTableKey.GPLUS_DISCONNECT).ToUpper();
@@ -112,7 +112,7 @@ public class PopUpGooglePlay : PopUpBase
 		{
 			m_button.setTexture(true);
 			m_playerName.text = StringTable.getString(StringTableKey.GPLUS);
-			if( LocalizationSystem.getCurrentLanguage() == Language.english )
+			if( LocalizationSystem.getCurrentLanguage() == LocalizationSystem.Languages.ENGLISH )
 			{
 				m_textMesh.text = StringTable.getString (StringTableKey.GPLUS_CONNECT).ToUpper();
 			}

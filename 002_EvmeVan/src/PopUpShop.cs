@@ -162,7 +162,7 @@ public class PopUpShop : PopUpBase
 				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(49), null, true);
 			}
 		}
-		else if (shopEntryById.m_itemPriceType == ItemID.GOLD && !PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, shopEntryById.m_itemPriceAmount))
+		else if (shopEntryById.m_itemPriceType == ShopPriceType.GOLD && !PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, shopEntryById.m_itemPriceAmount))
 		{
 			PopUpConfirmation popUpConfirmation = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_CONFIRMATION, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpConfirmation;
 			popUpConfirmation.setTheCallback(onConfirmGotoGoldTab);
@@ -232,7 +232,7 @@ public class PopUpShop : PopUpBase
 		if (_ok)
 		{
 			ShopEntry shopEntryById = ShopSystem.getInstance().getShopEntryById(m_currentSelectedId);
-			if (shopEntryById.m_itemPriceType == ItemID.GOLD)
+			if (shopEntryById.m_itemPriceType == ShopPriceType.GOLD)
 			{
 				PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, -shopEntryById.m_itemPriceAmount);
 				LuckyPackEntry[] array = null;
@@ -420,7 +420,7 @@ public class PopUpShop : PopUpBase
 
 	private void onInAppPurchasedFinished(ShopEntry _shopEntry)
 	{
-		if (_shopEntry.m_itemType == ItemID.GOLD)
+		if (_shopEntry.m_itemType == ShopItemType.GOLD)
 		{
 			int num = _shopEntry.m_itemAmount;
 			if (_shopEntry.m_itemId == ItemID.GOLD)

@@ -64,4 +64,16 @@ public class StringTable
 		sr.Dispose();
 		Debug.Log("StringTable Count: " + m_Strings.Count);
 	}
+
+	public static class RD_ENUM
+	{
+		public const int RD_NOT_ENOUGH_GOLD = 77;
+		public const int FP_HOME_BTN = 259;
+		public const int FP_PLAY_BTN = 261;
+		public const int FP_ENR_COST = 282;
+		public const int FP_ENR_ACTIVE = 283;
+		public const int FP_ENR_PASSIVE = 284;
+		public const int FP_SELECT_POWERUP = 285;
+		public const int FP_ENR_NOTENOUGH_SPARK = 286;
+	}
 }

@@ -1,0 +1,6 @@
+public class FontSettings
+{
+	public class FontDict
+	{
+	}
+}

@@ -1,0 +1,4 @@
+public enum LoopAudio
+{
+	FP_TIMES_UP,
+}

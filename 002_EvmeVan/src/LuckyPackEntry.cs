@@ -1,0 +1,5 @@
+public struct LuckyPackEntry
+{
+	public ItemID m_itemId;
+	public int m_itemAmount;
+}

@@ -1,0 +1,6 @@
+// what a shop entry is paid with
+public enum ShopPriceType
+{
+	GOLD,
+	MONEY,
+}

@@ -1,0 +1,5 @@
+public struct arrangementTileData
+{
+	public TileScript.CELL_TYPE _type;
+	public int _number;
+}

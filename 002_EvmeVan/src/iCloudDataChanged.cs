@@ -1,0 +1,5 @@
+public class iCloudDataChanged
+{
+	public JCloudDataChangeReason Reason;
+	public iCloudString[] ChangedValues;
+}
