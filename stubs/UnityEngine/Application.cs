@@ -83,7 +83,6 @@ namespace UnityEngine
 			data.ints.Remove(_key);
 			data.strings.Remove(_key);
 		}
-		public static void DeleteAll() { s_data = new Data(); }
 		public static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(data, s_json)); }
 		internal static void forget() { s_data = null; }
 	}

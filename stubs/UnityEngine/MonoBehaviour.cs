@@ -58,8 +58,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string _method) { stop(c => c.m_name == _method); }
-		public void StopCoroutine(Coroutine _routine) { stop(c => c == _routine); }
-		public void StopCoroutine(IEnumerator _routine) { stop(c => c.m_routine == _routine); }
 		public void StopAllCoroutines() { stop(c => true); }
 		void stop(Predicate<Coroutine> _match)
 		{
@@ -73,7 +71,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke(string _method) { EngineLoop.s_invokes.RemoveAll(i => ReferenceEquals(i.m_owner, this) && i.m_method == _method); }
 		public void CancelInvoke() { EngineLoop.s_invokes.RemoveAll(i => ReferenceEquals(i.m_owner, this)); }
-		public bool IsInvoking(string _method) { return EngineLoop.s_invokes.Exists(i => ReferenceEquals(i.m_owner, this) && i.m_method == _method); }
 	}
 
 	public class YieldInstruction

@@ -4,22 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
 	public static class SceneManager
 	{
 		static Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
-		static string s_active = "", s_pending;
+		static string s_pending;
 
 		// Harness: the code that puts a scene's objects in place, as the scene file would.
 		public static void RegisterScene(string name, Action build) { s_builders[name] = build; }
 
 		public static void LoadScene(string sceneName) { s_pending = sceneName; }
-
-		public static Scene GetActiveScene() { return new Scene { name = s_active }; }
 
 		internal static void loadPending()
 		{
@@ -33,14 +26,12 @@ namespace UnityEngine.SceneManagement
 			}
 			foreach (GameObject g in EngineLoop.s_objects.ToArray())
 				if (g.transform.parent == null && !g.m_dontDestroy) Object.DestroyImmediate(g);
-			s_active = name;
 			build();
 		}
 
 		internal static void reset()
 		{
 			s_builders.Clear();
-			s_active = "";
 			s_pending = null;
 		}
 	}
