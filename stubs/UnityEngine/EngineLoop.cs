@@ -48,6 +48,8 @@ namespace UnityEngine
 					send(b, "Start");
 				}
 			}
+			Input.beginFrame();
+			mouseEvents();
 			foreach (MonoBehaviour b in s_behaviours.ToArray())
 				if (b.m_live && b.m_started) send(b, "Update");
 			foreach (Invocation i in s_invokes.ToArray())
@@ -85,6 +87,34 @@ namespace UnityEngine
 			return done();
 		}
 
+		// Unity's OnMouse* messages: to the object whose collider is under the pointer, and to the one pressed until it is released.
+		static GameObject s_hover, s_pressed;
+		static void mouseEvents()
+		{
+			Camera cam = Camera.main;
+			GameObject hit = null;
+			if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit h)) hit = h.collider.gameObject;
+			if (hit != s_hover)
+			{
+				if (s_hover != null) s_hover.SendMessage("OnMouseExit");
+				if (hit != null) hit.SendMessage("OnMouseEnter");
+				s_hover = hit;
+			}
+			if (Input.GetMouseButtonDown(0) && hit != null)
+			{
+				s_pressed = hit;
+				hit.SendMessage("OnMouseDown");
+			}
+			if (Input.GetMouseButton(0) && s_pressed != null) s_pressed.SendMessage("OnMouseDrag");
+			if (Input.GetMouseButtonUp(0) && s_pressed != null)
+			{
+				GameObject pressed = s_pressed;
+				s_pressed = null;
+				pressed.SendMessage("OnMouseUp");
+				if (hit == pressed) pressed.SendMessage("OnMouseUpAsButton");
+			}
+		}
+
 		public static void Pause(bool paused) { broadcast("OnApplicationPause", paused); }
 
 		public static void Quit()
@@ -107,6 +137,8 @@ namespace UnityEngine
 			s_invokes.Clear();
 			s_toDestroy.Clear();
 			s_frame = 0;
+			s_hover = s_pressed = null;
+			Input.reset();
 			Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;
 			Time.timeScale = 1f;
 			Application.platform = RuntimePlatform.LinuxPlayer;

@@ -18,6 +18,26 @@ namespace UnityEngine
 	{
 		// Settable: tests put the pointer where they want.
 		public static Vector3 mousePosition { get; set; }
+
+		static bool s_held, s_pendingDown, s_pendingUp, s_down, s_up;
+		public static bool GetMouseButtonDown(int _button) { return _button == 0 && s_down; }
+		public static bool GetMouseButton(int _button) { return _button == 0 && s_held; }
+		public static bool GetMouseButtonUp(int _button) { return _button == 0 && s_up; }
+
+		// Harness (not Unity API): a finger pressed, moved and lifted; each takes effect in the next frame.
+		public static void press(Vector3 _screenPos) { mousePosition = _screenPos; s_pendingDown = true; }
+		public static void moveTo(Vector3 _screenPos) { mousePosition = _screenPos; }
+		public static void release() { s_pendingUp = true; }
+
+		internal static void beginFrame()
+		{
+			s_down = s_pendingDown;
+			s_up = s_pendingUp && !s_pendingDown;
+			s_pendingDown = false;
+			if (s_up) s_pendingUp = false;
+			s_held = (s_held || s_down) && !s_up;
+		}
+		internal static void reset() { s_held = s_pendingDown = s_pendingUp = s_down = s_up = false; }
 	}
 
 	public static class Handheld

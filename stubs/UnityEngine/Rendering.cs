@@ -29,6 +29,56 @@ namespace UnityEngine
 		public int height { get; }
 		public void SetPixel(int _x, int _y, Color _color) { m_pixels[_y * width + _x] = _color; }
 		public void Apply() { }
+		// Nothing is drawn, so the screen reads black.
+		public void ReadPixels(Rect _source, int _destX, int _destY)
+		{
+			for (int y = 0; y < (int)_source.height && _destY + y < height; y++)
+				for (int x = 0; x < (int)_source.width && _destX + x < width; x++)
+					m_pixels[(_destY + y) * width + _destX + x] = Color.black;
+		}
+		// An RGB PNG of the pixels, bottom row last as on screen.
+		public byte[] EncodeToPNG()
+		{
+			System.IO.MemoryStream raw = new System.IO.MemoryStream();
+			using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(raw, System.IO.Compression.CompressionLevel.Fastest, true))
+				for (int y = height - 1; y >= 0; y--)
+				{
+					z.WriteByte(0);
+					for (int x = 0; x < width; x++)
+					{
+						Color c = m_pixels[y * width + x];
+						z.Write(new[] { (byte)(Math.Clamp(c.r, 0f, 1f) * 255f), (byte)(Math.Clamp(c.g, 0f, 1f) * 255f), (byte)(Math.Clamp(c.b, 0f, 1f) * 255f) });
+					}
+				}
+			System.IO.MemoryStream png = new System.IO.MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+			byte[] header = new byte[13];
+			System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
+			System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+			header[8] = 8;
+			header[9] = 2;
+			pngChunk(png, "IHDR", header);
+			pngChunk(png, "IDAT", raw.ToArray());
+			pngChunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+		static void pngChunk(System.IO.MemoryStream _png, string _type, byte[] _data)
+		{
+			byte[] body = new byte[4 + _data.Length], word = new byte[4];
+			System.Text.Encoding.ASCII.GetBytes(_type).CopyTo(body, 0);
+			_data.CopyTo(body, 4);
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in body)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+			}
+			System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(word, _data.Length);
+			_png.Write(word);
+			_png.Write(body);
+			System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(word, ~crc);
+			_png.Write(word);
+		}
 	}
 
 	public class Sprite : Object
@@ -161,5 +211,7 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3(c.x + (_p.x / Screen.width - 0.5f) * 2f * orthographicSize * aspect, c.y + (_p.y / Screen.height - 0.5f) * 2f * orthographicSize, c.z + _p.z);
 		}
+
+		public Ray ScreenPointToRay(Vector3 _p) { return new Ray(ScreenToWorldPoint(new Vector3(_p.x, _p.y, 0f)), Vector3.forward); }
 	}
 }
