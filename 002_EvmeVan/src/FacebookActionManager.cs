@@ -210,6 +210,12 @@ public class FacebookActionManager : MonoBehaviour
 		Facebook.Unity.FB.LogOut();
 	}
 
+	private void onUploadingCancel()
+	{
+		MonoSingleton<PopUpManager>.Instance.setUploadingDone();
+		fbCancelAction();
+	}
+
 	public void fbCancelAction()
 	{
 		onProgressDone();

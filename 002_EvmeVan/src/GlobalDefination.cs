@@ -98,6 +98,7 @@ public static class GlobalDefination
 		CHECK_BREAK_STONE,
 		STONE_BREAKING,
 		TILE_MOVING_ITSELF,
+		TILE_INHAND_MOVING,
 	}
 
 	public enum TileDataStatus
@@ -200,6 +201,11 @@ public static class GlobalDefination
 		onFreeGoldTapjoyClick,
 		onTutorialContinueClick,
 		closeThePop,
+		onWarpPowerClick,
+		onFastPacePause,
+		onActivePowerUpClick,
+		onAlienCollectionClick,
+		onAliensCollectionBack,
 	}
 
 	public enum FloatingType

@@ -104,6 +104,7 @@ public class MainMenu : MonoBehaviour
                 hbs[2] = HiveBoostId.NONE;
                 hbs[3] = HiveBoostId.NONE;
 				
+				PlayerSystem.getInstance().getGameData().setHiveBoosts(hbs);
 				PlayerSystem.getInstance().getGameData().resetHiveBoostsVars();
                 GameSystem.changeScene(GlobalDefination.Scene.IN_GAME, 0.6f, 0.6f);
             }

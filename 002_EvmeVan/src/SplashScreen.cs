@@ -7,8 +7,8 @@ public class SplashScreen : MonoBehaviour {
 	void Start () {
         gameObject.transform.position += new Vector3(0, GameSystem.CameraYMovement, 0);
         MonoSingleton<AudioManager>.Instance.StopBGM(true, 0.6f);
-        PopUpManager.getInstance().setMaskBlackIn();
-        PopUpManager.getInstance().startMaskFadeOutScreen(0.5f);
+        MonoSingleton<PopUpManager>.Instance.setMaskBlackIn();
+        MonoSingleton<PopUpManager>.Instance.startMaskFadeOutScreen(0.5f);
 
         Invoke("onSplashStay", 0.5f);
 	}
@@ -25,14 +25,14 @@ public class SplashScreen : MonoBehaviour {
         PlayerSaveSystem.getInstance().setConnect();
 
         yield return new WaitForSeconds(0.5f);
-        while (GameAgent.Instance.m_authenticating)
+        while (GameAgent.Instance.isLoggingIn())
         {
             yield return new WaitForSeconds(0.5f);
         }
 
         yield return new WaitForEndOfFrame();
 
-        if (!PlayerSaveSystem.getInstance().m_isLoggin)
+        if (!PlayerSaveSystem.getInstance().m_isCloudSaveOn)
         {
             PlayerSystem.getInstance().loadDataFromPrefs();
             yield return new WaitForSeconds(1.0f);
@@ -53,6 +53,5 @@ public class SplashScreen : MonoBehaviour {
     void onSplashDone()
     {
         GameSystem.changeScene(GlobalDefination.Scene.MAIN_MENU, 0.5f, 0.5f);
-        GameSystem.initMainMenu();
     }
 }

@@ -8,11 +8,12 @@ namespace UnityEngine
 	public static class Prefabs
 	{
 		// Built inactive, filled, then activated (Awake runs on a whole object); pass _active false for a prefab to register.
-		public static T Create<T>(string _name, bool _active = true) where T : Component
+		public static T Create<T>(string _name, bool _active = true) where T : Component { return (T)Create(typeof(T), _name, _active); }
+		public static Component Create(Type _type, string _name, bool _active = true)
 		{
 			GameObject g = new GameObject(_name);
 			g.SetActive(false);
-			T c = g.AddComponent<T>();
+			Component c = g.AddComponent(_type);
 			fill(c, 0);
 			if (_active) g.SetActive(true);
 			return c;
@@ -35,6 +36,8 @@ namespace UnityEngine
 					}
 					Component v = child.AddComponent(ft);
 					f.SetValue(_c, v);
+					// The art is not here: a sprite renderer shows a blank placeholder.
+					if (v is SpriteRenderer r) r.sprite = Sprite.Create(new Texture2D(64, 64), new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
 					if (_depth < 3 && v is MonoBehaviour) fill(v, _depth + 1);
 				}
 		}

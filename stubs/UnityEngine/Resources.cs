@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Resources, TextAsset and ScriptableObject: assets registered by code, else text files under rootPath.
+// Stands in for UnityEngine.Resources, TextAsset and ScriptableObject: assets registered by code, else text files and PNG textures under rootPath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,13 +43,25 @@ namespace UnityEngine
 		{
 			foreach (KeyValuePair<string, Object> kv in s_assets)
 				if (kv.Key == _path && _type.IsInstanceOfType(kv.Value)) return kv.Value;
-			if (!_type.IsAssignableFrom(typeof(TextAsset))) return null;
+			if (!_type.IsAssignableFrom(typeof(TextAsset)) && !_type.IsAssignableFrom(typeof(Texture2D))) return null;
 			string dir = Path.Combine(rootPath, Path.GetDirectoryName(_path) ?? "");
 			string name = Path.GetFileName(_path);
 			if (!Directory.Exists(dir)) return null;
 			foreach (string f in Directory.GetFiles(dir, name + ".*"))
-				if (Path.GetFileNameWithoutExtension(f) == name) return new TextAsset { name = name, bytes = File.ReadAllBytes(f) };
+			{
+				if (Path.GetFileNameWithoutExtension(f) != name) continue;
+				bool png = Path.GetExtension(f) == ".png";
+				if (png && _type.IsAssignableFrom(typeof(Texture2D))) return loadPng(f, name);
+				if (!png && _type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset { name = name, bytes = File.ReadAllBytes(f) };
+			}
 			return null;
+		}
+
+		// A PNG file gives a texture of its size (read from its header); its pixels are not decoded and stay blank.
+		static Texture2D loadPng(string _file, string _name)
+		{
+			byte[] b = File.ReadAllBytes(_file);
+			return new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]) { name = _name };
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
