@@ -73,9 +73,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			_completed(SavedGameRequestStatus.Success, file);
 		}
 
+		// The data comes back over the network: its answer arrives in a later frame.
 		public void ReadBinaryData(ISavedGameMetadata _metadata, Action<SavedGameRequestStatus, byte[]> _completed)
 		{
-			_completed(SavedGameRequestStatus.Success, ((SavedFile)_metadata).data);
+			byte[] data = ((SavedFile)_metadata).data;
+			EngineLoop.later(() => _completed(SavedGameRequestStatus.Success, data));
 		}
 
 		public void CommitUpdate(ISavedGameMetadata _metadata, SavedGameMetadataUpdate _update, byte[] _data, Action<SavedGameRequestStatus, ISavedGameMetadata> _completed)

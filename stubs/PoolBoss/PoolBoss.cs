@@ -7,9 +7,10 @@ public static class PoolBoss
 	static readonly Dictionary<string, Transform> s_prefabs = new Dictionary<string, Transform>();
 	static readonly Dictionary<string, List<Transform>> s_items = new Dictionary<string, List<Transform>>();
 
-	// Harness: what the editor's pool list did. The prefab is known by its name.
+	// Harness: what the editor's pool list did. The prefab is a project asset (no scene change takes it), known by its name.
 	public static void RegisterPrefab(Transform _prefab)
 	{
+		EngineLoop.toAsset(_prefab.gameObject);
 		s_prefabs[_prefab.name] = _prefab;
 		s_items[_prefab.name] = new List<Transform>();
 	}

@@ -29,6 +29,10 @@ namespace UnityEngine
 		internal static List<Coroutine> s_coroutines = new List<Coroutine>();
 		internal static List<Invocation> s_invokes = new List<Invocation>();
 		internal static int s_frame;
+		static List<Action> s_later = new List<Action>();
+
+		// Stand-ins' answers that come back from a service in a later frame.
+		internal static void later(Action _answer) { s_later.Add(_answer); }
 		static List<Object> s_toDestroy = new List<Object>();
 		static Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 
@@ -36,6 +40,9 @@ namespace UnityEngine
 		{
 			s_frame++;
 			SceneManager.loadPending();
+			Action[] answers = s_later.ToArray();
+			s_later.Clear();
+			foreach (Action a in answers) a();
 			Time.unscaledDeltaTime = deltaTime;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
@@ -136,6 +143,7 @@ namespace UnityEngine
 			s_coroutines.Clear();
 			s_invokes.Clear();
 			s_toDestroy.Clear();
+			s_later.Clear();
 			s_frame = 0;
 			s_hover = s_pressed = null;
 			Input.reset();

@@ -60,6 +60,7 @@ public class ServiceAgentTests : IDisposable
 		string data = null;
 		GameAgent.Instance.saveCloudData("0", blob, _c => saved = _c);
 		GameAgent.Instance.loadCloudData("0", (_c, _d) => { loaded = _c; data = _d; });
+		EngineLoop.Tick();
 		Assert.Equal(GSCode.SUCCESS, saved);
 		Assert.Equal(GSCode.SUCCESS, loaded);
 		Assert.Equal(blob, data);
@@ -67,6 +68,7 @@ public class ServiceAgentTests : IDisposable
 		byte[] stored = null;
 		ISavedGameClient client = PlayGamesPlatform.Instance.SavedGame;
 		client.OpenWithManualConflictResolution("0", DataSource.ReadCacheOrNetwork, true, null, (_s, _m) => client.ReadBinaryData(_m, (_r, _b) => stored = _b));
+		EngineLoop.Tick();
 		Assert.NotEqual(EvmevanUtils.GetBytes(blob), stored);
 		Assert.True(new ISec(EvmevanUtils.get64(GServiceSetting.RKey)).TryDecrypt(stored, out string plain));
 		Assert.Equal(blob, plain);
@@ -140,6 +142,7 @@ public class ServiceAgentTests : IDisposable
 
 		screen.OnLoginButtonClicked();
 		Assert.Equal("Logout", screen.m_uiLogin.text);
+		EngineLoop.Tick();
 		Assert.Equal("Get Data from Cloud, status : SUCCESS, data: ", msg.text);
 		screen.OnisLoggingInClicked();
 		Assert.Equal("isLoggingIn : False", msg.text);
@@ -168,6 +171,7 @@ public class ServiceAgentTests : IDisposable
 		Assert.Equal("Cloud Save Result: SUCCESS", msg.text);
 		screen.m_uiSaveData.text = string.Empty;
 		screen.OnLoadGameDataClicked();
+		EngineLoop.Tick();
 		Assert.Equal("Get Data from Cloud, status : SUCCESS, data: hello cloud", msg.text);
 		screen.OnDeleteGameDataClicked();
 		Assert.Equal("Cloud Delete Result: NOT_SUPPORTED", msg.text);

@@ -1,0 +1,205 @@
+using System;
+using UnityEngine;
+using Xunit;
+using GD = GlobalDefination;
+
+// The main menu's jobs (3–14), each by its button's handler on the running main menu.
+public class MainMenuTests
+{
+	public MainMenuTests() { Game.fresh(); }
+
+	static MainMenu menu { get { return MainMenu.m_instance; } }
+	static PopUpManager pops { get { return MonoSingleton<PopUpManager>.Instance; } }
+	static PlayerSystem player { get { return PlayerSystem.getInstance(); } }
+	static int gold { get { return player.getInventory().getItemAmount(ItemID.GOLD); } }
+
+	// A player back after _hiveGames hive games, the basic tutorial done: saved, then the program started again on the same phone.
+	internal static void returningPlayer(int _hiveGames, int _blitzGames = 0)
+	{
+		Game.fresh();
+		Game.toMainMenu();
+		player.getSetting().setBasicTutorialDone(true);
+		player.getMetaData().setIntoAchievement(GD.AchievementType.GAMECOUNT, string.Empty, _hiveGames);
+		player.getMetaData().setIntoAchievement(GD.AchievementType.FP_GAMECOUNT, string.Empty, _blitzGames);
+		player.saveTutorial();
+		string folder = Application.persistentDataPath;
+		Game.fresh();
+		Application.persistentDataPath = folder;
+		Game.toMainMenu();
+		// the Blitz-unlocked prompt of the first return, read and closed
+		while (pops.hasPopStack())
+		{
+			pops.closeFirstPopUp();
+			EngineLoop.RunSeconds(1f);
+		}
+	}
+
+	// A button's message to the menu, then the frames until any scene change it started is done.
+	static void press(string _handler)
+	{
+		menu.SendMessage(_handler);
+		Assert.True(EngineLoop.RunUntil(() => !GameSystem.isChangingScene, 10f));
+		EngineLoop.RunSeconds(1.5f);
+	}
+
+	// Job 3
+	[Fact]
+	public void playSlidesTheMenuAwayToTheModeButtons()
+	{
+		Game.toMainMenu();
+		float logoY = menu.m_logoObject.transform.position.y;
+
+		press("onMainMenuClickPlay");
+
+		Assert.False(menu.m_mainMenuButtons.activeSelf);
+		Assert.Equal(logoY + 400f, menu.m_logoObject.transform.position.y, 1);
+		Assert.True(menu.onMainMenuClickBack());
+	}
+
+	// Job 4: back (also the Android back key, which goes on to quit when the menu has nothing to go back from)
+	[Fact]
+	public void backFromTheModeButtonsBringsTheMenuBack()
+	{
+		Game.toMainMenu();
+		float logoY = menu.m_logoObject.transform.position.y;
+		Assert.False(menu.onMainMenuClickBack());
+		press("onMainMenuClickPlay");
+
+		Assert.True(menu.onMainMenuClickBack());
+		EngineLoop.RunSeconds(1.5f);
+
+		Assert.True(menu.m_mainMenuButtons.activeSelf);
+		Assert.Equal(logoY, menu.m_logoObject.transform.position.y, 1);
+		Assert.False(menu.onMainMenuClickBack());
+	}
+
+	// Job 5: the first hive game starts with the first-game boosts
+	[Fact]
+	public void hiveModeStartsTheFirstGameWithItsBoosts()
+	{
+		Game.toMainMenu();
+
+		press("changeToBeginGame");
+
+		Assert.Equal(GD.Scene.IN_GAME, GameSystem.CurrentScene);
+		Assert.True(player.getGameData().isHiveBoostsEnable(HiveBoostId.Boost_04));
+		Assert.True(player.getGameData().isHiveBoostsEnable(HiveBoostId.Boost_05));
+	}
+
+	[Fact]
+	public void theSecondHiveGameKeepsOneFirstGameBoostAndLaterOnesGoToTheBoostMenu()
+	{
+		returningPlayer(1);
+		press("changeToBeginGame");
+		Assert.Equal(GD.Scene.IN_GAME, GameSystem.CurrentScene);
+		Assert.True(player.getGameData().isHiveBoostsEnable(HiveBoostId.Boost_04));
+		Assert.False(player.getGameData().isHiveBoostsEnable(HiveBoostId.Boost_05));
+
+		returningPlayer(2);
+		press("changeToBeginGame");
+		Assert.Equal(GD.Scene.BEGIN_GAME, GameSystem.CurrentScene);
+	}
+
+	[Fact]
+	public void aSavedHiveGameIsResumed()
+	{
+		returningPlayer(2);
+		PlayerInGameState game = player.getGameData();
+		game.newGame();
+		game.addScore(1234);
+		game.setTiles(new TileScript.CELL_TYPE[GD.BOARD_SIZE * GD.BOARD_SIZE]);
+		game.Save();
+
+		press("changeToBeginGame");
+
+		Assert.Equal(GD.Scene.IN_GAME, GameSystem.CurrentScene);
+		Assert.Equal(1234u, player.getGameData().getScoreValue());
+	}
+
+	// Job 6
+	[Fact]
+	public void fastPaceIsLockedUntilOneHiveGame()
+	{
+		Game.toMainMenu();
+
+		press("onMainMenuClickFastPace");
+
+		PopUpConfirmation info = pops.getPopUpByType(GD.PopType.POP_INFORMATION) as PopUpConfirmation;
+		Assert.Equal(StringTable.getString(170).ToUpper(), info.m_textMesh.text);
+		Assert.Equal(GD.Scene.MAIN_MENU, GameSystem.CurrentScene);
+	}
+
+	[Fact]
+	public void fastPaceFirstGoesStraightToARoundThenToTheSelection()
+	{
+		returningPlayer(1);
+		press("onMainMenuClickFastPace");
+		Assert.Equal(GD.Scene.FASTPACE_MODE, GameSystem.CurrentScene);
+
+		returningPlayer(1, 1);
+		press("onMainMenuClickFastPace");
+		Assert.Equal(GD.Scene.FASTPACE_SELECTION, GameSystem.CurrentScene);
+	}
+
+	// Jobs 7–10: the store (on its item tab), the options, the help and the Google Play settings
+	[Fact]
+	public void theMenuButtonsOpenTheirPopUps()
+	{
+		Game.toMainMenu();
+		(string, GD.PopType)[] buttons =
+		{
+			("onMainMenuStoreClick", GD.PopType.POP_MENU_STORE), ("openOptionPop", GD.PopType.POP_OPTION),
+			("onMainMenuClickHelp", GD.PopType.POP_HELP), ("onMainMenuGPlayClick", GD.PopType.POP_GPLAY_SETTING),
+		};
+		foreach ((string handler, GD.PopType type) in buttons)
+		{
+			press(handler);
+			PopUpBase pop = pops.getPopUpByType(type);
+			Assert.True(pop.gameObject.activeInHierarchy, handler);
+			if (pop is PopUpShop shop) Assert.True(shop.m_itemTabButtons[0].gameObject.activeSelf);
+			pop.closeThePop();
+			EngineLoop.RunSeconds(1f);
+			Assert.False(pops.hasPopStack());
+		}
+	}
+
+	// Job 11: Chartboost's more-apps page, which this player never has: the loading mask comes and goes
+	[Fact]
+	public void moreGamesWithoutAPageToShowGivesTheMenuBack()
+	{
+		Game.toMainMenu();
+
+		menu.SendMessage("onMainMenuClickAliensCollection");
+		Assert.True(GameSystem.getInstance().m_showMoreGames);
+		EngineLoop.RunSeconds(1.5f);
+
+		Assert.False(GameSystem.getInstance().m_showMoreGames);
+		Assert.False(pops.m_mask.activeSelf);
+	}
+
+	// Job 12: the golden fairy comes only with a video ready, which this player never has
+	[Fact]
+	public void theGoldenFairyStaysAwayWithoutAVideo()
+	{
+		returningPlayer(1);
+
+		press("onMainMenuClickPlay");
+
+		Assert.False(menu.m_fairyButton.gameObject.activeSelf);
+	}
+
+	// Job 13
+	[Fact]
+	public void debugResetStartsThePlayerOver()
+	{
+		returningPlayer(3);
+
+		menu.toggleDebugConsole();
+
+		Assert.True(menu.m_fastPaceButton.isDisable);
+		Assert.True(TutorialSystem.hasTutorial);
+		player.loadDataFromPrefs();
+		Assert.False(player.getSetting().isBasicTutorialDone);
+		Assert.Equal(0, player.getMetaData().getAchievementCounter(GD.AchievementType.GAMECOUNT, string.Empty));
+	}
+}

@@ -1,0 +1,279 @@
+using System;
+using System.IO;
+using System.Threading;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+// The pop-up jobs 51–69, each from the pop-up opened the way the game opens it, through the buttons its prefab wires.
+public class PopUpTests
+{
+	public PopUpTests() { Game.fresh(); }
+
+	static PopUpManager popUps { get { return MonoSingleton<PopUpManager>.Instance; } }
+
+	static T pop<T>(GlobalDefination.PopType _type) where T : PopUpBase { return (T)popUps.getPopUpByType(_type); }
+
+	// The main menu once its fade-in mask has gone (until then the mask takes the taps).
+	static void toMainMenu()
+	{
+		Game.toMainMenu();
+		Assert.True(EngineLoop.RunUntil(() => !popUps.m_mask.activeSelf, 5f));
+	}
+
+	// The main menu's option button.
+	static PopUpOption openOptions()
+	{
+		toMainMenu();
+		MainMenu.m_instance.openOptionPop();
+		return pop<PopUpOption>(GlobalDefination.PopType.POP_OPTION);
+	}
+
+	// The native dialogs the code shows meanwhile (the stand-in writes them to the console).
+	static string dialogs(Action _act)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { _act(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	[Fact]
+	public void soundAndMusicTogglesAreSaved()
+	{
+		PopUpOption option = openOptions();
+		Game.tap(option.m_soundToggleButton.gameObject);
+		Game.tap(option.m_musicToggleButton.gameObject);
+
+		Assert.Equal(0, PlayerPrefs.GetInt("SoundSet", 1));
+		Assert.Equal(0, PlayerPrefs.GetInt("MusicSet", 1));
+		Game.tap(option.m_soundToggleButton.gameObject);
+		Assert.Equal(1, PlayerPrefs.GetInt("SoundSet", 0));
+		Assert.True(MonoSingleton<AudioManager>.Instance.m_sfxOnOff);
+		Assert.False(MonoSingleton<AudioManager>.Instance.m_bgmOnOff);
+	}
+
+	// A hive game started from the main menu (a player past the basic tutorial), then the HUD's option button.
+	static PopUpOption optionsInGame()
+	{
+		toMainMenu();
+		PlayerSystem.getInstance().getSetting().setBasicTutorialDone(true);
+		MainMenu.m_instance.SendMessage("changeToBeginGame");
+		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == GlobalDefination.Scene.IN_GAME && !GameSystem.isChangingScene, 10f));
+		EngineLoop.RunSeconds(1f);
+		// the game's first tips, each continued as the player does
+		for (int i = 0; i < 5 && pop<PopUpTutorialBigPrompt>(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP) is PopUpTutorialBigPrompt tip; i++)
+		{
+			Game.tap(tip.m_btnDone.gameObject);
+			EngineLoop.RunSeconds(1f);
+		}
+		Game.tap(GameSystem.InGamePanel.m_optionButton.gameObject);
+		return pop<PopUpOption>(GlobalDefination.PopType.POP_OPTION);
+	}
+
+	[Fact]
+	public void abandonAfterYesClearsTheHiveGameAndGoesToTheMainMenu()
+	{
+		PopUpOption option = optionsInGame();
+		Game.tap(option.m_restartButton.gameObject);
+		PopUpConfirmation ask = pop<PopUpConfirmation>(GlobalDefination.PopType.POP_CONFIRMATION);
+		Game.tap(ask.m_btnNo.gameObject);
+		EngineLoop.RunSeconds(1f);
+		Assert.True(option.gameObject.activeSelf);
+
+		Game.tap(option.m_restartButton.gameObject);
+		Game.tap(pop<PopUpConfirmation>(GlobalDefination.PopType.POP_CONFIRMATION).m_btnYes.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == GlobalDefination.Scene.MAIN_MENU && MainMenu.m_instance != null, 10f));
+		Assert.False(PlayerSystem.getInstance().getGameData().HasSaveGame);
+	}
+
+	[Fact]
+	public void homeLeavesTheHiveGameSavedForLater()
+	{
+		PopUpOption option = optionsInGame();
+		Game.tap(option.m_homeButton.gameObject);
+
+		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == GlobalDefination.Scene.MAIN_MENU && MainMenu.m_instance != null, 10f));
+		Assert.True(PlayerSystem.getInstance().getGameData().HasSaveGame);
+	}
+
+	[Fact]
+	public void aliensCollectionButtonChangesSceneOnceTheOptionsClose()
+	{
+		PopUpOption option = openOptions();
+		Game.tap(option.m_alienHallButton.gameObject);
+
+		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == GlobalDefination.Scene.ALIENS_COLLECTION, 10f));
+		Assert.False(popUps.hasPopStack());
+	}
+
+	[Fact]
+	public void highScoresListHiveScoresThenFastPaceScoresOnTheirTab()
+	{
+		PopUpOption option = openOptions();
+		PlayerHighScore scores = PlayerSystem.getInstance().getHighScores();
+		scores.addNewScore(800);
+		scores.addNewScore(1200);
+		scores.addNewScoreFP(500, 65f, PowerSelection.ActivePowerSelection01, new[] { PowerSelection.PowerSelection01 }, out bool _, out bool _);
+		Game.tap(option.m_highScoreButton.gameObject);
+		PopUpHighScore high = pop<PopUpHighScore>(GlobalDefination.PopType.POP_HIGHSCORE);
+
+		Assert.Equal(new[] { "1,200", "800", "-" }, Array.ConvertAll(high.m_highScoreLists[..3], _i => _i.m_scoreText.text));
+		Game.tap(high.m_fpBtn.gameObject);
+		Assert.Equal(new[] { "500", "-" }, Array.ConvertAll(high.m_highScoreLists[..2], _i => _i.m_scoreText.text));
+		Assert.Equal("01:05", high.m_highScoreLists[0].m_detailText.text);
+		Assert.Equal(2, Array.FindAll(high.m_highScoreLists[0].m_powers, _p => _p.gameObject.activeSelf).Length);
+	}
+
+	[Fact]
+	public void creditsOpenOverTheOptionsWhichComeBackWhenTheyClose()
+	{
+		PopUpOption option = openOptions();
+		Game.tap(option.m_creditsButton.gameObject);
+		PopUpCredit credit = pop<PopUpCredit>(GlobalDefination.PopType.POP_CREDIT);
+		EngineLoop.RunSeconds(0.5f);
+
+		Assert.True(credit.gameObject.activeSelf);
+		Assert.False(option.gameObject.activeSelf);
+		Assert.Contains("1.0", credit.m_textMesh.text);
+		Game.tap(credit.m_btnYes.gameObject);
+		Assert.True(option.gameObject.activeSelf);
+		Assert.Null(pop<PopUpCredit>(GlobalDefination.PopType.POP_CREDIT));
+	}
+
+	[Fact]
+	public void restoreGrantsNoServiceTheVerificationServerDoesNotConfirm()
+	{
+		GoogleIAB.testPurchases.Add(new GooglePurchase { productId = "com.evmevan.alienhive.energybooster", orderId = "GPA.1", originalJson = "{}", signature = string.Empty });
+		PopUpOption option = openOptions();
+		string said = dialogs(() =>
+		{
+			Game.tap(option.m_restoreButton.gameObject);
+			// the verification post runs on a real socket (nothing listens): wall-clock time while frames pass
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return !ShopSystem.getInstance().isRestoring; }, 30f));
+		});
+
+		Assert.False(PlayerSystem.getInstance().getSetting().isEnergyBoosterOn());
+		Assert.Contains(StringTable.getString(5) + " | " + string.Format(StringTable.getString(308), string.Empty), said);
+	}
+
+	[Fact]
+	public void languageButtonSendsItselfAndApplyingTheSameLanguageJustCloses()
+	{
+		PopUpOption option = openOptions();
+		Game.tap(option.m_languageButton.gameObject);
+		PopUpChangeLang lang = pop<PopUpChangeLang>(GlobalDefination.PopType.POP_CHANGE_LANG);
+		Game.tap(lang.m_langButtons[0].gameObject);
+		Game.tap(lang.m_applyButton.gameObject);
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Null(pop<PopUpChangeLang>(GlobalDefination.PopType.POP_CHANGE_LANG));
+		Assert.True(option.gameObject.activeSelf);
+		Assert.Equal(GlobalDefination.Scene.MAIN_MENU, GameSystem.CurrentScene);
+		Assert.Equal(LocalizationSystem.Languages.ENGLISH, LocalizationSystem.getCurrentLanguage());
+	}
+
+	[Fact]
+	public void googlePlayButtonSignsInShowingThePlayerThenSignsOut()
+	{
+		Application.platform = RuntimePlatform.Android;
+		toMainMenu();
+		Social.signInAccepted = true;
+		MainMenu.m_instance.SendMessage("onMainMenuGPlayClick");
+		PopUpGooglePlay gplay = pop<PopUpGooglePlay>(GlobalDefination.PopType.POP_GPLAY_SETTING);
+		string signedOut = gplay.m_playerName.text;
+
+		Game.tap(gplay.m_button.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => gplay.m_playerName.text == "TEST PLAYER", 15f));
+		Assert.True(GameAgent.Instance.isLogined());
+
+		Game.tap(gplay.m_button.gameObject);
+		Assert.False(GameAgent.Instance.isLogined());
+		Assert.Equal(signedOut, gplay.m_playerName.text);
+	}
+
+	[Fact]
+	public void helpPageTurnsBySideHeldAndNotWhenThePressLeavesThePage()
+	{
+		toMainMenu();
+		MainMenu.m_instance.onMainMenuClickHelp();
+		PopUpHelp help = pop<PopUpHelp>(GlobalDefination.PopType.POP_HELP);
+		Assert.Equal("1/7", help.m_pageText.text);
+
+		swipe(150f, 150f);
+		Assert.Equal("2/7", help.m_pageText.text);
+		swipe(150f, 400f);
+		Assert.Equal("2/7", help.m_pageText.text);
+		swipe(-150f, -150f);
+		Assert.Equal("1/7", help.m_pageText.text);
+
+		Game.tap(help.m_doneButton.gameObject);
+		Assert.False(popUps.hasPopStack());
+	}
+
+	// Pressed on the page at _x, moved to _to, released.
+	static void swipe(float _x, float _to)
+	{
+		Input.press(Game.screenPos(new Vector3(_x, 0f, 0f)));
+		EngineLoop.Tick();
+		Input.moveTo(Game.screenPos(new Vector3(_to, 0f, 0f)));
+		EngineLoop.Tick();
+		Input.release();
+		EngineLoop.Tick();
+	}
+
+	[Fact]
+	public void notEnoughGoldAsksAndYesTurnsTheShopToItsGoldTab()
+	{
+		toMainMenu();
+		MainMenu.m_instance.onMainMenuStoreClick();
+		PopUpShop shop = pop<PopUpShop>(GlobalDefination.PopType.POP_MENU_STORE);
+		Game.tap(shop.m_itemTabButtons.Find(_e => _e.m_shopItemId == ShopId.ITEM_LUCKYPACK).gameObject);
+		PopUpConfirmation ask = pop<PopUpConfirmation>(GlobalDefination.PopType.POP_CONFIRMATION);
+		Assert.Equal(StringTable.getString(62).ToUpper(), ask.m_textMesh.text);
+
+		Game.tap(ask.m_btnYes.gameObject);
+		EngineLoop.RunSeconds(1f);
+		Assert.True(shop.m_goldTabButtons[0].gameObject.activeSelf);
+		Assert.False(shop.m_itemTabButtons[0].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void freeGoldFacebookGivesItsGoldOnceAndNoVideoGivesNone()
+	{
+		toMainMenu();
+		PlayerInventory inventory = PlayerSystem.getInstance().getInventory();
+		int gold = inventory.getItemAmount(ItemID.GOLD);
+		MainMenu.m_instance.onMainMenuStoreClick();
+		PopUpShop shop = pop<PopUpShop>(GlobalDefination.PopType.POP_MENU_STORE);
+		Game.tap(shop.m_goldTab.gameObject);
+		Game.tap(shop.m_goldTabButtons[0].gameObject);
+		PopUpFreeGold free = pop<PopUpFreeGold>(GlobalDefination.PopType.POP_FREEGOLD);
+
+		Game.tap(free.m_FacebookButton.gameObject);
+		Assert.Equal("https://www.facebook.com/evmevan", Application.lastOpenedURL);
+		Assert.Equal(gold + 200, inventory.getItemAmount(ItemID.GOLD));
+		Assert.Contains(StringTable.getString(244), dialogs(() => Game.tap(free.m_WatchVideoButton.gameObject)));
+		Game.tap(free.m_doneButton.gameObject);
+		EngineLoop.RunSeconds(1f);
+		Game.tap(shop.m_goldTabButtons[0].gameObject);
+		Game.tap(pop<PopUpFreeGold>(GlobalDefination.PopType.POP_FREEGOLD).m_FacebookButton.gameObject);
+		Assert.Equal(gold + 200, inventory.getItemAmount(ItemID.GOLD));
+	}
+
+	[Fact]
+	public void tutorialPromptContinueRunsItsCallbackAndCloses()
+	{
+		toMainMenu();
+		bool continued = false;
+		PopUpTutorialBigPrompt prompt = (PopUpTutorialBigPrompt)popUps.openPop(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP);
+		prompt.setTheCallback(() => continued = true);
+		EngineLoop.RunSeconds(1f);
+
+		Game.tap(prompt.m_btnDone.gameObject);
+		Assert.True(continued);
+		Assert.False(popUps.hasPopStack());
+	}
+}
