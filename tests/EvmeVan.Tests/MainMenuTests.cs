@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 using GD = GlobalDefination;
@@ -11,7 +10,6 @@ public class MainMenuTests
 	static MainMenu menu { get { return MainMenu.m_instance; } }
 	static PopUpManager pops { get { return MonoSingleton<PopUpManager>.Instance; } }
 	static PlayerSystem player { get { return PlayerSystem.getInstance(); } }
-	static int gold { get { return player.getInventory().getItemAmount(ItemID.GOLD); } }
 
 	// A player back after _hiveGames hive games, the basic tutorial done: saved, then the program started again on the same phone.
 	internal static void returningPlayer(int _hiveGames, int _blitzGames = 0)
@@ -107,7 +105,9 @@ public class MainMenuTests
 		PlayerInGameState game = player.getGameData();
 		game.newGame();
 		game.addScore(1234);
-		game.setTiles(new TileScript.CELL_TYPE[GD.BOARD_SIZE * GD.BOARD_SIZE]);
+		TileScript.CELL_TYPE[] tiles = new TileScript.CELL_TYPE[GD.BOARD_SIZE * GD.BOARD_SIZE];
+		for (int i = 1; i < tiles.Length; i++) tiles[i] = (i + i / GD.BOARD_SIZE) % 2 == 0 ? TileScript.CELL_TYPE.ALIEN_01 : TileScript.CELL_TYPE.FRUIT_01;
+		game.setTiles(tiles);
 		game.Save();
 
 		press("changeToBeginGame");

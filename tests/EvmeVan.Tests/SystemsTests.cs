@@ -110,11 +110,13 @@ public class SystemsTests
 
 		shop.SendMessage("onShopItemEntryClick", ShopId.ITEM_LUCKYPACK);
 		EngineLoop.RunSeconds(1f);
-		shop.SendMessage("onShopItemEntryClick", ShopId.ITEM_LUCKYPACK);
-
-		Assert.NotNull(pops.getPopUpByType(GD.PopType.POP_CONFIRMATION));
 		Assert.Equal(2999, gold);
 		Assert.Equal(items, powerItems);
+
+		Game.tap(((PopUpConfirmation)pops.getPopUpByType(GD.PopType.POP_CONFIRMATION)).m_btnYes.gameObject);
+		EngineLoop.RunSeconds(1f);
+		Assert.True(shop.m_goldTabButtons[0].gameObject.activeInHierarchy);
+		Assert.False(shop.m_itemTabButtons[0].gameObject.activeInHierarchy);
 	}
 
 	// Job 66: billing reports the purchase unpaid (the player cancelled).
