@@ -40,7 +40,7 @@ public static class Host
 			PoolBoss.RegisterPrefab(popUp((PopUpBase)Prefabs.Create(pop.Value, pop.Key.ToString(), false)).transform);
 
 		SceneManager.RegisterScene(GlobalDefination.Scene.SPLASH_SCREEN.ToString(), () => scene<EvmeVan.SplashScreen>());
-		SceneManager.RegisterScene(GlobalDefination.Scene.MAIN_MENU.ToString(), () => scene<MainMenu>());
+		SceneManager.RegisterScene(GlobalDefination.Scene.MAIN_MENU.ToString(), mainMenu);
 		s_tile = tilePrefab();
 		SceneManager.RegisterScene(GlobalDefination.Scene.BEGIN_GAME.ToString(), boostMenu);
 		SceneManager.RegisterScene(GlobalDefination.Scene.FASTPACE_SELECTION.ToString(), fastPaceSelection);
@@ -223,6 +223,25 @@ public static class Host
 		camera.transform.position = new Vector3(0f, 0f, -200f);
 		spriteSheet();
 		return Prefabs.Create<T>(typeof(T).Name, _active);
+	}
+
+	// MAIN_MENU: the menu's buttons (play, options, help, more games, Google Play), the two mode buttons, back, the store
+	// and the golden fairy, hidden until it is shown.
+	static void mainMenu()
+	{
+		MainMenu menu = scene<MainMenu>(false);
+		Component buttons = menu.m_mainMenuButtons.transform;
+		button(part<SpriteButtonBasic>(buttons, "play"), menu, GlobalDefination.ControllerAction.onMainMenuClickPlay, 0f, -100f);
+		button(part<SpriteButtonBasic>(buttons, "options"), menu, GlobalDefination.ControllerAction.openOptionPop, 240f, 400f);
+		button(part<SpriteButtonBasic>(buttons, "help"), menu, GlobalDefination.ControllerAction.onMainMenuClickHelp, -240f, 400f);
+		button(menu.m_moreGamesObj.AddComponent<SpriteButtonBasic>(), menu, GlobalDefination.ControllerAction.onMainMenuClickAliensCollection, -240f, -260f);
+		button(menu.m_gplayButton.AddComponent<SpriteButtonBasic>(), menu, GlobalDefination.ControllerAction.onMainMenuGPlayClick, 240f, -260f);
+		button(menu.m_hiveModeButton, menu, GlobalDefination.ControllerAction.changeToBeginGame, -120f, -100f);
+		button(menu.m_fastPaceButton, menu, GlobalDefination.ControllerAction.onMainMenuClickFastPace, 120f, -100f);
+		button(menu.m_backToMainMenuButton, menu, GlobalDefination.ControllerAction.onMainMenuClickBack, -240f, -400f);
+		button(menu.m_storeButton, menu, GlobalDefination.ControllerAction.onMainMenuStoreClick, 240f, -400f);
+		button(menu.m_fairyButton, menu, GlobalDefination.ControllerAction.onClickedFairyButton, 0f, 300f).gameObject.SetActive(false);
+		menu.gameObject.SetActive(true);
 	}
 
 	// BEGIN_GAME: the four boost slots with their pictures, names and texts, and the menu's buttons.

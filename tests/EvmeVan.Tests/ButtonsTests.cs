@@ -9,13 +9,6 @@ public class ButtonsTests
 	static PopUpManager popUps { get { return MonoSingleton<PopUpManager>.Instance; } }
 	static PlayerInventory inventory { get { return PlayerSystem.getInstance().getInventory(); } }
 
-	// The main menu once its fade-in mask has gone (until then the mask takes the taps).
-	static void toMainMenu()
-	{
-		Game.toMainMenu();
-		Assert.True(EngineLoop.RunUntil(() => !popUps.m_mask.activeSelf, 5f));
-	}
-
 	// The main menu's store button: the shop on its item tab.
 	static SpriteButtonShopEntry openShopAt(ShopId _id)
 	{
@@ -27,7 +20,7 @@ public class ButtonsTests
 	[Fact]
 	public void shopEntryTapSendsItsShopIdAndTheSecondTapBuysIt()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		inventory.addItemAmount(ItemID.GOLD, 3000);
 		int gold = inventory.getItemAmount(ItemID.GOLD);
 		SpriteButtonShopEntry pack = openShopAt(ShopId.ITEM_LUCKYPACK);
@@ -45,7 +38,7 @@ public class ButtonsTests
 	[Fact]
 	public void soldOutEntryIsDisabledAndItsTapsSendNothing()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		inventory.addItemAmount(ItemID.GOLD, 3000);
 		int gold = inventory.getItemAmount(ItemID.GOLD);
 		ShopSystem.getInstance().setGameShopLimit("ITEM_LUCKYPACK:0");
@@ -60,7 +53,7 @@ public class ButtonsTests
 	[Fact]
 	public void popUpOpenedWhileAnotherIsOpenWaitsAndOpensWhenTheFirstCloses()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		MainMenu.m_instance.openOptionPop();
 		MainMenu.m_instance.onMainMenuClickHelp();
 		PopUpBase option = popUps.getPopUpByType(GlobalDefination.PopType.POP_OPTION);

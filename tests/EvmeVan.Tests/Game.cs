@@ -35,11 +35,13 @@ static class Game
 		GoogleIAB.testSkus.Clear();
 	}
 
-	// The start as the README runs it: the splash loads the player's data and changes to the main menu.
+	// The start as the README runs it: the splash loads the player's data and changes to the main menu, whose fade-in mask
+	// (which takes the taps while it is up) then goes.
 	public static void toMainMenu()
 	{
 		Host.open();
 		Assert.True(EngineLoop.RunUntil(() => MainMenu.m_instance != null && !GameSystem.isChangingScene, 60f));
+		Assert.True(EngineLoop.RunUntil(() => !MonoSingleton<PopUpManager>.Instance.m_mask.activeSelf || MonoSingleton<PopUpManager>.Instance.hasPopStack(), 5f));
 	}
 
 	// A tap on a button or tile: pressed and released over the object, as the phone's touch reaches Unity.

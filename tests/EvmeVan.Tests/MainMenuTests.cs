@@ -32,12 +32,23 @@ public class MainMenuTests
 		}
 	}
 
-	// A button's message to the menu, then the frames until any scene change it started is done.
+	// A tap on the menu's button that sends _handler, then the frames until any scene change it started is done.
 	static void press(string _handler)
 	{
-		menu.SendMessage(_handler);
+		Game.tap(buttonFor(menu.transform, _handler).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => !GameSystem.isChangingScene, 10f));
 		EngineLoop.RunSeconds(1.5f);
+	}
+
+	static ButtonBasic buttonFor(Transform _parent, string _handler)
+	{
+		foreach (Transform t in _parent)
+		{
+			ButtonBasic b = t.GetComponent<ButtonBasic>();
+			if (b != null && b.gameObject.activeInHierarchy && b.message.ToString() == _handler) return b;
+			if ((b = buttonFor(t, _handler)) != null) return b;
+		}
+		return null;
 	}
 
 	// Job 3
@@ -141,18 +152,20 @@ public class MainMenuTests
 		Assert.Equal(GD.Scene.FASTPACE_SELECTION, GameSystem.CurrentScene);
 	}
 
-	// Jobs 7–10: the store (on its item tab), the options, the help and the Google Play settings
+	// Jobs 7–10: the options, the help, the Google Play settings and, once the tutorial is done, the store (on its item tab)
+	// with the mode buttons
 	[Fact]
 	public void theMenuButtonsOpenTheirPopUps()
 	{
-		Game.toMainMenu();
+		returningPlayer(1);
 		(string, GD.PopType)[] buttons =
 		{
-			("onMainMenuStoreClick", GD.PopType.POP_MENU_STORE), ("openOptionPop", GD.PopType.POP_OPTION),
-			("onMainMenuClickHelp", GD.PopType.POP_HELP), ("onMainMenuGPlayClick", GD.PopType.POP_GPLAY_SETTING),
+			("openOptionPop", GD.PopType.POP_OPTION), ("onMainMenuClickHelp", GD.PopType.POP_HELP),
+			("onMainMenuGPlayClick", GD.PopType.POP_GPLAY_SETTING), ("onMainMenuStoreClick", GD.PopType.POP_MENU_STORE),
 		};
 		foreach ((string handler, GD.PopType type) in buttons)
 		{
+			if (type == GD.PopType.POP_MENU_STORE) press("onMainMenuClickPlay");
 			press(handler);
 			PopUpBase pop = pops.getPopUpByType(type);
 			Assert.True(pop.gameObject.activeInHierarchy, handler);

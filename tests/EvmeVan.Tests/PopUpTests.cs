@@ -14,17 +14,10 @@ public class PopUpTests
 
 	static T pop<T>(GlobalDefination.PopType _type) where T : PopUpBase { return (T)popUps.getPopUpByType(_type); }
 
-	// The main menu once its fade-in mask has gone (until then the mask takes the taps).
-	static void toMainMenu()
-	{
-		Game.toMainMenu();
-		Assert.True(EngineLoop.RunUntil(() => !popUps.m_mask.activeSelf, 5f));
-	}
-
 	// The main menu's option button.
 	static PopUpOption openOptions()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		MainMenu.m_instance.openOptionPop();
 		return pop<PopUpOption>(GlobalDefination.PopType.POP_OPTION);
 	}
@@ -58,7 +51,7 @@ public class PopUpTests
 	// A hive game started from the main menu (a player past the basic tutorial), then the HUD's option button.
 	static PopUpOption optionsInGame()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		PlayerSystem.getInstance().getSetting().setBasicTutorialDone(true);
 		MainMenu.m_instance.SendMessage("changeToBeginGame");
 		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == GlobalDefination.Scene.IN_GAME && !GameSystem.isChangingScene, 10f));
@@ -179,7 +172,7 @@ public class PopUpTests
 	public void googlePlayButtonSignsInShowingThePlayerThenSignsOut()
 	{
 		Application.platform = RuntimePlatform.Android;
-		toMainMenu();
+		Game.toMainMenu();
 		Social.signInAccepted = true;
 		MainMenu.m_instance.SendMessage("onMainMenuGPlayClick");
 		PopUpGooglePlay gplay = pop<PopUpGooglePlay>(GlobalDefination.PopType.POP_GPLAY_SETTING);
@@ -197,7 +190,7 @@ public class PopUpTests
 	[Fact]
 	public void helpPageTurnsBySideHeldAndNotWhenThePressLeavesThePage()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		MainMenu.m_instance.onMainMenuClickHelp();
 		PopUpHelp help = pop<PopUpHelp>(GlobalDefination.PopType.POP_HELP);
 		Assert.Equal("1/7", help.m_pageText.text);
@@ -227,7 +220,7 @@ public class PopUpTests
 	[Fact]
 	public void notEnoughGoldAsksAndYesTurnsTheShopToItsGoldTab()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		MainMenu.m_instance.onMainMenuStoreClick();
 		PopUpShop shop = pop<PopUpShop>(GlobalDefination.PopType.POP_MENU_STORE);
 		Game.tap(shop.m_itemTabButtons.Find(_e => _e.m_shopItemId == ShopId.ITEM_LUCKYPACK).gameObject);
@@ -243,7 +236,7 @@ public class PopUpTests
 	[Fact]
 	public void freeGoldFacebookGivesItsGoldOnceAndNoVideoGivesNone()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		PlayerInventory inventory = PlayerSystem.getInstance().getInventory();
 		int gold = inventory.getItemAmount(ItemID.GOLD);
 		MainMenu.m_instance.onMainMenuStoreClick();
@@ -266,7 +259,7 @@ public class PopUpTests
 	[Fact]
 	public void tutorialPromptContinueRunsItsCallbackAndCloses()
 	{
-		toMainMenu();
+		Game.toMainMenu();
 		bool continued = false;
 		PopUpTutorialBigPrompt prompt = (PopUpTutorialBigPrompt)popUps.openPop(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP);
 		prompt.setTheCallback(() => continued = true);

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using T = TileScript.CELL_TYPE;
+
+// The hive end-game pop-up, reached as the player reaches it: a later game, its second chance spent, runs out of energy.
+public class EndGameTests
+{
+	public EndGameTests() { Game.fresh(); }
+
+	[Fact]
+	public void theEndOfAHiveGamePaysItsRewardsKeepsTheHighScoreAndClearsTheSavedGame()
+	{
+		int gold = 0;
+		PopUpEndGame pop = endTheGame(() => gold = gameGold());
+
+		// level 1: 100, the fourth alien on the board: 40, the 100 energy used: 100
+		Assert.Equal("240", pop.m_totalRewards.text);
+		Assert.Equal(gold + 240, gameGold());
+		Assert.Equal(1234, PlayerSystem.getInstance().getHighScores().getAllHighScores()[0].score);
+		Assert.True(PlayerSystem.getInstance().getSetting().isThisAlienTypeUnlock(T.ALIEN_04));
+		PlayerInGameState saved = new PlayerInGameState();
+		saved.init();
+		Assert.False(saved.HasSaveGame);
+	}
+
+	[Fact]
+	public void theGoldBoosterLeftUnpaidCreditsNothing()
+	{
+		PopUpEndGame pop = shownEndGame();
+		int gold = gameGold();
+
+		string shown = dialogs(() => Game.tap(pop.m_goldBooster.gameObject));
+
+		Assert.Contains(StringTable.getString(308).Split('{')[0], shown);
+		Assert.False(PlayerSystem.getInstance().getSetting().isGoldBoosterOn());
+		Assert.Equal(gold, gameGold());
+	}
+
+	[Fact]
+	public void sharingTheHiveWithNobodyLoggedInToFacebookSaysSoAndKeepsThePopUp()
+	{
+		PopUpEndGame pop = shownEndGame();
+
+		string shown = dialogs(() => Game.tap(pop.m_btnShare.gameObject));
+
+		Assert.Contains(StringTable.getString(128), shown);
+		Assert.True(Hive.isOpen(GlobalDefination.PopType.POP_ENDGAME));
+		Assert.False(FacebookActionManager.getInstance().isProcessing());
+	}
+
+	[Fact]
+	public void viewMyHiveSlidesThePopUpAwayUntilATapAnywhere()
+	{
+		PopUpEndGame pop = shownEndGame();
+		float y = pop.transform.position.y;
+
+		Game.tap(pop.m_btnViewHive.gameObject);
+		EngineLoop.RunSeconds(1f);
+		Assert.Equal(-500f, pop.transform.position.y);
+
+		Game.tap(MonoSingleton<PopUpManager>.Instance.m_mask);
+		EngineLoop.RunSeconds(1f);
+		Assert.Equal(y, pop.transform.position.y);
+	}
+
+	[Fact]
+	public void continueGoesToTheAliensCollection()
+	{
+		PopUpEndGame pop = shownEndGame();
+
+		Game.tap(pop.m_btnContinue.gameObject);
+
+		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(AliensCollection)) != null, 5f));
+		Assert.Equal(GlobalDefination.Scene.ALIENS_COLLECTION, GameSystem.CurrentScene);
+	}
+
+	[Fact]
+	public void aNewHighScoreAfterTheThirdGameAsksForARatingOnce()
+	{
+		shownEndGame();
+
+		Assert.Equal("market://details?id=com.evmevan.alienhive", Application.lastOpenedURL);
+		Assert.True(PlayerSystem.getInstance().getSetting().is5StarGoldGive());
+		Assert.Equal(1, PlayerSystem.getInstance().getSetting().Rate5StarPopCount);
+	}
+
+	static int gameGold() { return PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.GOLD); }
+
+	// The saved game: a fourth alien at (0,0), 1234 points, the second chance spent, one energy left; then a move and
+	// the end effects.
+	static PopUpEndGame endTheGame(Action _saved = null)
+	{
+		T[] map = Hive.map(T.FRUIT_01, T.FRUIT_02);
+		map[0] = T.ALIEN_04;
+		Hive.open(map, () =>
+		{
+			Hive.data.addScore(1234);
+			Hive.data.set2ndChance(true);
+			Hive.data.useEnergy(99);
+			PlayerSystem.getInstance().getMetaData().setIntoAchievement(GlobalDefination.AchievementType.GAMECOUNT, string.Empty, 3);
+			_saved?.Invoke();
+		});
+		Hive.drag(2, 3, 3, 3);
+		Assert.True(EngineLoop.RunUntil(() => Hive.isOpen(GlobalDefination.PopType.POP_ENDGAME), 10f));
+		return (PopUpEndGame)Hive.pop(GlobalDefination.PopType.POP_ENDGAME);
+	}
+
+	// Its buttons wake once its rewards have been shown.
+	static PopUpEndGame shownEndGame()
+	{
+		PopUpEndGame pop = endTheGame();
+		EngineLoop.RunSeconds(3f);
+		return pop;
+	}
+
+	// The phone's dialogs shown meanwhile (the dialog stand-in writes them to the console).
+	static string dialogs(Action _action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter shown = new StringWriter();
+		Console.SetOut(shown);
+		try
+		{
+			_action();
+			EngineLoop.RunSeconds(1f);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return shown.ToString();
+	}
+}
