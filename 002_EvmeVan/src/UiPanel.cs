@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -90,6 +91,7 @@ public class UiPanel : MonoBehaviour
 		if (PlayerSystem.getInstance().getGameData().isWarpActive())
 		{
 			MonoSingleton<PopUpManager>.Instance.startMaskFadeInWarpPowerUse();
+			StartCoroutine(liftTilesOnceFallen());
 		}
 
 		m_expUi.init();
@@ -100,6 +102,16 @@ public class UiPanel : MonoBehaviour
 	void OnDestroy()
 	{
 		GameSystem.InGamePanel = null;
+	}
+
+	// A game resumed with its wormhole move waiting: its tiles come in front of the mask once they have fallen in.
+	private IEnumerator liftTilesOnceFallen()
+	{
+		while (m_board.m_movementScript.isMovementTriggered)
+		{
+			yield return null;
+		}
+		m_board.onBoardWormHoleMoveTile(true);
 	}
 
 	// The items and the magnet act while the finger stays down: the board follows it and acts on the release.
@@ -296,6 +308,8 @@ public class UiPanel : MonoBehaviour
 		gameData.setTurnWormhole(true);
 		m_board.activateWarpPower();
 		MonoSingleton<PopUpManager>.Instance.startMaskFadeInWarpPowerUse();
+		// the tiles come in front of the dimming mask, to be moved
+		m_board.onBoardWormHoleMoveTile(true);
 	}
 
 	private void openOptionPop()
@@ -409,6 +423,7 @@ public class UiPanel : MonoBehaviour
 		if (PlayerSystem.getInstance().getGameData().isWarpActive())
 		{
 			MonoSingleton<PopUpManager>.Instance.startMaskFadeOutWarpPowerUse();
+			m_board.onBoardWormHoleMoveTile(false);
 		}
 		onRefreshUiPanel();
 	}

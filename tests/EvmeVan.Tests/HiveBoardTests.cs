@@ -200,6 +200,23 @@ public class HiveBoardTests
 	}
 
 	[Fact]
+	public void aGameLeftWithItsWormholeMoveWaitingResumesWithIt()
+	{
+		Hive.open(Hive.map(T.FRUIT_01, T.FRUIT_02), () =>
+		{
+			Hive.data.addWarpPower(1);
+			Hive.data.setTurnWormhole(true);
+		});
+		T[] row = new T[6];
+		for (int x = 0; x < 6; x++) row[(x + 5) % 6] = Hive.tile(x, 0);
+
+		Hive.move(1, 0, 0, 0);
+
+		for (int x = 0; x < 6; x++) Assert.Equal(row[x], Hive.tile(x, 0));
+		Assert.False(Hive.data.isWarpActive());
+	}
+
+	[Fact]
 	public void theMagnetPullsTheTilesOfTheTargetsKindTogetherForTwoWormholeMoves()
 	{
 		Hive.open(Hive.map(T.FRUIT_01, T.FRUIT_02), () =>
