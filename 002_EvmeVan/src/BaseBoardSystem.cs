@@ -427,6 +427,19 @@ public abstract class BaseBoardSystem : MonoBehaviour
 	// From each cell to be checked: three or more connected tiles of its kind merge on it.
 	protected bool checkCombinationTrigger()
 	{
+		return findCombination(true);
+	}
+
+	// As checkCombinationTrigger, changing nothing: would any cell to be checked merge?
+	protected bool checkAnyCombine()
+	{
+		return findCombination(false);
+	}
+
+	// The chain of each cell to be checked. _isMarking: a chain of three or more is marked to merge on that cell, a
+	// shorter one's cell is checked no more. Otherwise nothing changes and the first such chain answers.
+	private bool findCombination(bool _isMarking)
+	{
 		bool isFound = false;
 		for (int y = 0; y < ROW; ++y)
 		{
@@ -440,58 +453,35 @@ public abstract class BaseBoardSystem : MonoBehaviour
 				List<Pos> recordList;
 				Pos chainTilePos;
 				Pos[] chainList = checkTile(x, y, m_tileData[x, y].type, out recordList, out chainTilePos);
-
-				if (chainList.Length >= 3)
-				{
-					for (int i = 0; i < chainList.Length; ++i)
-					{
-						m_tileData[chainList[i].x, chainList[i].y].status = GlobalDefination.TileDataStatus.FOUND_MATCH;
-						m_tileData[chainList[i].x, chainList[i].y].combineTileLoc = chainTilePos;
-						m_tileData[chainList[i].x, chainList[i].y].combineChainCount = chainList.Length;
-					}
-					isFound = true;
-				}
-				else
-				{
-					m_tileData[x, y].status = GlobalDefination.TileDataStatus.NONE;
-				}
-
 				for (int i = 0; i < recordList.Count; ++i)
 				{
 					m_tileData[recordList[i].x, recordList[i].y].chainCheck = false;
 				}
-			}
-		}
-		return isFound;
-	}
 
-	// As checkCombinationTrigger, changing nothing: would any cell to be checked merge?
-	protected bool checkAnyCombine()
-	{
-		for (int y = 0; y < ROW; ++y)
-		{
-			for (int x = 0; x < COL; ++x)
-			{
-				if (m_tileData[x, y].status != GlobalDefination.TileDataStatus.CHECK || !isCombinableType(m_tileData[x, y].type))
+				if (chainList.Length < 3)
 				{
+					if (_isMarking)
+					{
+						m_tileData[x, y].status = GlobalDefination.TileDataStatus.NONE;
+					}
 					continue;
 				}
 
-				List<Pos> recordList;
-				Pos chainTilePos;
-				Pos[] chainList = checkTile(x, y, m_tileData[x, y].type, out recordList, out chainTilePos);
-				for (int i = 0; i < recordList.Count; ++i)
-				{
-					m_tileData[recordList[i].x, recordList[i].y].chainCheck = false;
-				}
-
-				if (chainList.Length >= 3)
+				if (!_isMarking)
 				{
 					return true;
 				}
+
+				for (int i = 0; i < chainList.Length; ++i)
+				{
+					m_tileData[chainList[i].x, chainList[i].y].status = GlobalDefination.TileDataStatus.FOUND_MATCH;
+					m_tileData[chainList[i].x, chainList[i].y].combineTileLoc = chainTilePos;
+					m_tileData[chainList[i].x, chainList[i].y].combineChainCount = chainList.Length;
+				}
+				isFound = true;
 			}
 		}
-		return false;
+		return isFound;
 	}
 
 	// The tiles of _type's kind connected to (x, y); _recordList holds the cells marked visited (chainCheck), for the

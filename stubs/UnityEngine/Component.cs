@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type _type) { return m_gameObject.GetComponent(_type); }
 		public void SendMessage(string _method) { m_gameObject.SendMessage(_method); }
 		public void SendMessage(string _method, object _value) { m_gameObject.SendMessage(_method, _value); }
 	}

@@ -30,11 +30,11 @@ namespace UnityEngine
 		internal static List<Invocation> s_invokes = new List<Invocation>();
 		internal static int s_frame;
 		static List<Action> s_later = new List<Action>();
+		static List<Object> s_toDestroy = new List<Object>();
+		static Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		// Stand-ins' answers that come back from a service in a later frame.
 		internal static void later(Action _answer) { s_later.Add(_answer); }
-		static List<Object> s_toDestroy = new List<Object>();
-		static Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		public static void Tick(float deltaTime = 1f / 60f)
 		{

@@ -12,17 +12,15 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public Transform transform { get { return collider?.transform; } }
 	}
 
 	public static class Physics
 	{
 		// The ray runs along +z (the orthographic camera's view); the nearest box in front of its origin is hit.
-		public static bool Raycast(Ray _ray, out RaycastHit _hit, float _maxDistance = float.PositiveInfinity)
+		public static bool Raycast(Ray _ray, out RaycastHit _hit)
 		{
 			_hit = new RaycastHit();
-			float best = _maxDistance;
+			float best = float.PositiveInfinity;
 			foreach (GameObject g in EngineLoop.s_objects.ToArray())
 			{
 				if (!g.activeInHierarchy) continue;
@@ -34,7 +32,7 @@ namespace UnityEngine
 					float d = front - _ray.origin.z;
 					if (Math.Abs(_ray.origin.x - p.x) > hx || Math.Abs(_ray.origin.y - p.y) > hy || d < 0f || d > best) continue;
 					best = d;
-					_hit = new RaycastHit { collider = box, point = new Vector3(_ray.origin.x, _ray.origin.y, front) };
+					_hit = new RaycastHit { collider = box };
 				}
 			}
 			return _hit.collider != null;

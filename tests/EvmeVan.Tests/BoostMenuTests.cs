@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static GlobalDefination;
@@ -20,8 +19,7 @@ public class BoostMenuTests
 		PlayerSystem.getInstance().getMetaData().setIntoAchievement(AchievementType.GAMECOUNT, string.Empty, 2);
 		inventory.addItemAmount(ItemID.GOLD, _gold - inventory.getItemAmount(ItemID.GOLD));
 		MainMenu.m_instance.gameObject.SendMessage("changeToBeginGame");
-		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == Scene.BEGIN_GAME && !GameSystem.isChangingScene, 10f));
-		EngineLoop.RunSeconds(1f);
+		Game.waitForScene(Scene.BEGIN_GAME);
 		m_menu = (BoostMenu)BeginGame.m_instance;
 	}
 
@@ -61,19 +59,9 @@ public class BoostMenuTests
 	public void freeSpinWithoutAVideoSaysSoAndSpinsNothing()
 	{
 		toBoostMenu(0);
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try
-		{
-			Game.tap(m_menu.m_freeSpinBtn.gameObject);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		string shown = Game.dialogs(() => Game.tap(m_menu.m_freeSpinBtn.gameObject));
 
-		Assert.Contains(StringTable.getString(244), log.ToString());
+		Assert.Contains(StringTable.getString(244), shown);
 		Assert.False(m_menu.m_slots[0].m_animating);
 	}
 

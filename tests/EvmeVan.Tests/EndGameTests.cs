@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using T = TileScript.CELL_TYPE;
@@ -31,7 +30,8 @@ public class EndGameTests
 		PopUpEndGame pop = shownEndGame();
 		int gold = gameGold();
 
-		string shown = dialogs(() => Game.tap(pop.m_goldBooster.gameObject));
+		string shown = Game.dialogs(() => Game.tap(pop.m_goldBooster.gameObject));
+		EngineLoop.RunSeconds(1f);
 
 		Assert.Contains(StringTable.getString(308).Split('{')[0], shown);
 		Assert.False(PlayerSystem.getInstance().getSetting().isGoldBoosterOn());
@@ -43,7 +43,8 @@ public class EndGameTests
 	{
 		PopUpEndGame pop = shownEndGame();
 
-		string shown = dialogs(() => Game.tap(pop.m_btnShare.gameObject));
+		string shown = Game.dialogs(() => Game.tap(pop.m_btnShare.gameObject));
+		EngineLoop.RunSeconds(1f);
 
 		Assert.Contains(StringTable.getString(128), shown);
 		Assert.True(Hive.isOpen(GlobalDefination.PopType.POP_ENDGAME));
@@ -113,23 +114,5 @@ public class EndGameTests
 		PopUpEndGame pop = endTheGame();
 		EngineLoop.RunSeconds(3f);
 		return pop;
-	}
-
-	// The phone's dialogs shown meanwhile (the dialog stand-in writes them to the console).
-	static string dialogs(Action _action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter shown = new StringWriter();
-		Console.SetOut(shown);
-		try
-		{
-			_action();
-			EngineLoop.RunSeconds(1f);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return shown.ToString();
 	}
 }

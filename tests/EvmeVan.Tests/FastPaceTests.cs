@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -26,12 +25,6 @@ public class FastPaceTests
 		return found == null ? null : found.GetComponent<T>();
 	}
 
-	static void settle(Scene _scene)
-	{
-		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == _scene && !GameSystem.isChangingScene, 10f));
-		EngineLoop.RunSeconds(1f);	// the mask fades out: until then it takes the taps
-	}
-
 	// At the main menu: a player with one hive game, _fpGames blitz games, _gold and _sparks, who has seen the blitz help.
 	static void player(int _fpGames, int _gold = 0, int _sparks = 5)
 	{
@@ -47,7 +40,7 @@ public class FastPaceTests
 	static FastPaceSelection toSelection()
 	{
 		MainMenu.m_instance.gameObject.SendMessage("onMainMenuClickFastPace");
-		settle(Scene.FASTPACE_SELECTION);
+		Game.waitForScene(Scene.FASTPACE_SELECTION);
 		return (FastPaceSelection)BeginGame.m_instance;
 	}
 
@@ -57,7 +50,7 @@ public class FastPaceTests
 		if (_power != PowerSelection.NONE)
 			menu.gameObject.SendMessage("onlvlClickPowerSelections", _power);
 		menu.gameObject.SendMessage("onlvlSelectPlayGame");
-		settle(Scene.FASTPACE_MODE);
+		Game.waitForScene(Scene.FASTPACE_MODE);
 		Assert.True(EngineLoop.RunUntil(() => backEnd.isGameUpdating && BaseBoardSystem.isAvailableForInput, 10f));
 		return (FastPaceUiPanel)UnityEngine.Object.FindObjectOfType(typeof(FastPaceUiPanel));
 	}
@@ -163,7 +156,7 @@ public class FastPaceTests
 
 		Assert.Equal(4, inventory.getItemAmount(ItemID.FP_ENTRY));
 		Assert.Equal(200, inventory.getItemAmount(ItemID.GOLD));
-		settle(Scene.FASTPACE_MODE);
+		Game.waitForScene(Scene.FASTPACE_MODE);
 		Assert.Equal("01:10", ((FastPaceUiPanel)UnityEngine.Object.FindObjectOfType(typeof(FastPaceUiPanel))).m_timerTextMesh.text);
 	}
 
@@ -206,7 +199,7 @@ public class FastPaceTests
 		Game.tap(menu.m_powerItems[0].gameObject);
 		Game.tap(menu.m_homeButton.gameObject);
 
-		settle(Scene.MAIN_MENU);
+		Game.waitForScene(Scene.MAIN_MENU);
 		Assert.DoesNotContain(PowerSelection.PowerSelection01, backEnd.PassivePowerUpIds);
 	}
 
@@ -285,7 +278,7 @@ public class FastPaceTests
 
 		Game.tap(hud.m_pausePanel.m_restartButton.gameObject);
 		Game.tap(find<PopUpConfirmation>(PopType.POP_CONFIRMATION).m_btnYes.gameObject);
-		settle(Scene.FASTPACE_SELECTION);
+		Game.waitForScene(Scene.FASTPACE_SELECTION);
 	}
 
 	[Fact]
@@ -323,21 +316,11 @@ public class FastPaceTests
 		runToTheEnd(hud);
 		find<PopUpTutorialBigPrompt>(PopType.POP_TUTORIAL_BIG_POP).SendMessage("onTutorialContinueClick");
 		int gold = inventory.getItemAmount(ItemID.GOLD);
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try
-		{
-			Game.tap(hud.m_endPanel.m_shareFbButton.gameObject);	// the Facebook stand-in refuses the sign-in
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.Contains(StringTable.getString(128), log.ToString());
+		string shown = Game.dialogs(() => Game.tap(hud.m_endPanel.m_shareFbButton.gameObject));	// the Facebook stand-in refuses the sign-in
+		Assert.Contains(StringTable.getString(128), shown);
 		Assert.Equal(gold, inventory.getItemAmount(ItemID.GOLD));
 
 		Game.tap(hud.m_endPanel.m_replayButton.gameObject);
-		settle(Scene.FASTPACE_SELECTION);
+		Game.waitForScene(Scene.FASTPACE_SELECTION);
 	}
 }

@@ -44,11 +44,63 @@ static class Game
 		Assert.True(EngineLoop.RunUntil(() => !MonoSingleton<PopUpManager>.Instance.m_mask.activeSelf || MonoSingleton<PopUpManager>.Instance.hasPopStack(), 5f));
 	}
 
+	// The program run again on the same phone: everything back to its first value but the save folder, then the start.
+	public static void restart(Action _whileClosed = null)
+	{
+		string folder = Application.persistentDataPath;
+		fresh();
+		Application.persistentDataPath = folder;
+		_whileClosed?.Invoke();
+		toMainMenu();
+	}
+
+	// Signed in to Google Play on an Android phone: the cloud copy goes through GServiceAndroid.
+	public static void signedIn()
+	{
+		Application.platform = RuntimePlatform.Android;
+		Social.signInAccepted = true;
+	}
+
+	// The change to _scene done, then its fade-in mask gone (until then it takes the taps).
+	public static void waitForScene(GlobalDefination.Scene _scene)
+	{
+		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == _scene && !GameSystem.isChangingScene, 10f));
+		EngineLoop.RunSeconds(1f);
+	}
+
+	// The phone's dialogs shown meanwhile (the dialog stand-in writes them to the console).
+	public static string dialogs(Action _action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter shown = new StringWriter();
+		Console.SetOut(shown);
+		try
+		{
+			_action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return shown.ToString();
+	}
+
 	// A tap on a button or tile: pressed and released over the object, as the phone's touch reaches Unity.
 	public static void tap(GameObject _target)
 	{
 		Vector3 p = screenPos(_target.transform.position);
 		Input.press(p);
+		EngineLoop.Tick();
+		Input.release();
+		EngineLoop.Tick();
+	}
+
+	// A finger pressed at screen point _from, dragged to _to and lifted.
+	public static void drag(Vector3 _from, Vector3 _to)
+	{
+		Input.press(_from);
+		EngineLoop.Tick();
+		Input.moveTo(_to);
 		EngineLoop.Tick();
 		Input.release();
 		EngineLoop.Tick();

@@ -167,7 +167,7 @@ public class HiveBoardTests
 		Hive.open(Hive.map(T.FRUIT_01, T.FRUIT_02), () => PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.FRUIT, 1), "ALIEN_05");
 		int fruits = PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.FRUIT);
 
-		Hive.drag(Game.screenPos(GameSystem.InGamePanel.m_fruitButton.transform.position), Hive.at(1, 3));
+		Game.drag(Game.screenPos(GameSystem.InGamePanel.m_fruitButton.transform.position), Hive.at(1, 3));
 		Game.tap(((PopUpConfirmation)Hive.pop(GlobalDefination.PopType.POP_CONFIRMATION)).m_btnYes.gameObject);
 		Hive.settle();
 
@@ -225,7 +225,7 @@ public class HiveBoardTests
 			Hive.data.addWarpPower(2);
 		}, "ALIEN_05", "FRUIT_04", "ALIEN_06", "FRUIT_03", "ALIEN_07");
 
-		Hive.drag(Game.screenPos(GameSystem.InGamePanel.m_magnetButton.transform.position), Hive.at(2, 3));
+		Game.drag(Game.screenPos(GameSystem.InGamePanel.m_magnetButton.transform.position), Hive.at(2, 3));
 		Hive.settle();
 
 		// the first alien below the blank was pulled next to the other two, and they merged on the target
@@ -341,17 +341,7 @@ static class Hive
 	// A finger pressed on tile (_x, _y), dragged to (_x2, _y2) and lifted.
 	public static void drag(int _x, int _y, int _x2, int _y2)
 	{
-		drag(at(_x, _y), at(_x2, _y2));
-	}
-
-	public static void drag(Vector3 _from, Vector3 _to)
-	{
-		Input.press(_from);
-		EngineLoop.Tick();
-		Input.moveTo(_to);
-		EngineLoop.Tick();
-		Input.release();
-		EngineLoop.Tick();
+		Game.drag(at(_x, _y), at(_x2, _y2));
 	}
 
 	// A move: the drag, then the turn played out.

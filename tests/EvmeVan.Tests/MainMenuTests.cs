@@ -20,10 +20,7 @@ public class MainMenuTests
 		player.getMetaData().setIntoAchievement(GD.AchievementType.GAMECOUNT, string.Empty, _hiveGames);
 		player.getMetaData().setIntoAchievement(GD.AchievementType.FP_GAMECOUNT, string.Empty, _blitzGames);
 		player.saveTutorial();
-		string folder = Application.persistentDataPath;
-		Game.fresh();
-		Application.persistentDataPath = folder;
-		Game.toMainMenu();
+		Game.restart();
 		// the Blitz-unlocked prompt of the first return, read and closed
 		while (pops.hasPopStack())
 		{

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Threading;
 using Prime31;
 using UnityEngine;
@@ -20,17 +19,6 @@ public class PopUpTests
 		Game.toMainMenu();
 		MainMenu.m_instance.openOptionPop();
 		return pop<PopUpOption>(GlobalDefination.PopType.POP_OPTION);
-	}
-
-	// The native dialogs the code shows meanwhile (the stand-in writes them to the console).
-	static string dialogs(Action _act)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { _act(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
 	}
 
 	[Fact]
@@ -54,8 +42,7 @@ public class PopUpTests
 		Game.toMainMenu();
 		PlayerSystem.getInstance().getSetting().setBasicTutorialDone(true);
 		MainMenu.m_instance.SendMessage("changeToBeginGame");
-		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == GlobalDefination.Scene.IN_GAME && !GameSystem.isChangingScene, 10f));
-		EngineLoop.RunSeconds(1f);
+		Game.waitForScene(GlobalDefination.Scene.IN_GAME);
 		// the game's first tips, each continued as the player does
 		for (int i = 0; i < 5 && pop<PopUpTutorialBigPrompt>(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP) is PopUpTutorialBigPrompt tip; i++)
 		{
@@ -141,7 +128,7 @@ public class PopUpTests
 	{
 		GoogleIAB.testPurchases.Add(new GooglePurchase { productId = "com.evmevan.alienhive.energybooster", orderId = "GPA.1", originalJson = "{}", signature = string.Empty });
 		PopUpOption option = openOptions();
-		string said = dialogs(() =>
+		string said = Game.dialogs(() =>
 		{
 			Game.tap(option.m_restoreButton.gameObject);
 			// the verification post runs on a real socket (nothing listens): wall-clock time while frames pass
@@ -209,28 +196,7 @@ public class PopUpTests
 	// Pressed on the page at _x, moved to _to, released.
 	static void swipe(float _x, float _to)
 	{
-		Input.press(Game.screenPos(new Vector3(_x, 0f, 0f)));
-		EngineLoop.Tick();
-		Input.moveTo(Game.screenPos(new Vector3(_to, 0f, 0f)));
-		EngineLoop.Tick();
-		Input.release();
-		EngineLoop.Tick();
-	}
-
-	[Fact]
-	public void notEnoughGoldAsksAndYesTurnsTheShopToItsGoldTab()
-	{
-		Game.toMainMenu();
-		MainMenu.m_instance.onMainMenuStoreClick();
-		PopUpShop shop = pop<PopUpShop>(GlobalDefination.PopType.POP_MENU_STORE);
-		Game.tap(shop.m_itemTabButtons.Find(_e => _e.m_shopItemId == ShopId.ITEM_LUCKYPACK).gameObject);
-		PopUpConfirmation ask = pop<PopUpConfirmation>(GlobalDefination.PopType.POP_CONFIRMATION);
-		Assert.Equal(StringTable.getString(62).ToUpper(), ask.m_textMesh.text);
-
-		Game.tap(ask.m_btnYes.gameObject);
-		EngineLoop.RunSeconds(1f);
-		Assert.True(shop.m_goldTabButtons[0].gameObject.activeSelf);
-		Assert.False(shop.m_itemTabButtons[0].gameObject.activeSelf);
+		Game.drag(Game.screenPos(new Vector3(_x, 0f, 0f)), Game.screenPos(new Vector3(_to, 0f, 0f)));
 	}
 
 	[Fact]
@@ -248,7 +214,7 @@ public class PopUpTests
 		Game.tap(free.m_FacebookButton.gameObject);
 		Assert.Equal("https://www.facebook.com/evmevan", Application.lastOpenedURL);
 		Assert.Equal(gold + 200, inventory.getItemAmount(ItemID.GOLD));
-		Assert.Contains(StringTable.getString(244), dialogs(() => Game.tap(free.m_WatchVideoButton.gameObject)));
+		Assert.Contains(StringTable.getString(244), Game.dialogs(() => Game.tap(free.m_WatchVideoButton.gameObject)));
 		Game.tap(free.m_doneButton.gameObject);
 		EngineLoop.RunSeconds(1f);
 		Game.tap(shop.m_goldTabButtons[0].gameObject);

@@ -12,23 +12,6 @@ public class SavingTests
 
 	static PlayerSystem player { get { return PlayerSystem.getInstance(); } }
 
-	// The program run again on the same phone: everything back to its first value but the save folder, then the start.
-	static void restart(Action _whileClosed = null)
-	{
-		string folder = Application.persistentDataPath;
-		Game.fresh();
-		Application.persistentDataPath = folder;
-		if (_whileClosed != null) _whileClosed();
-		Game.toMainMenu();
-	}
-
-	// Signed in to Google Play on an Android phone: the cloud copy goes through GServiceAndroid.
-	static void signedIn()
-	{
-		Application.platform = RuntimePlatform.Android;
-		Social.signInAccepted = true;
-	}
-
 	// What PlayerPrefs wrote to the phone's storage.
 	static string stored(string _key)
 	{
@@ -79,7 +62,7 @@ public class SavingTests
 		player.getMetaData().addMaxAlien(SupremeScript.SUPREME_TYPE.ALIEN_EVOLVE_2);
 		player.saveTutorial();
 
-		restart();
+		Game.restart();
 
 		setting = player.getSetting();
 		Assert.True(setting.isBasicTutorialDone);
@@ -117,7 +100,7 @@ public class SavingTests
 		int energy = game.getEnergyLeft();
 		player.saveEachTurn();
 
-		restart();
+		Game.restart();
 
 		game = player.getGameData();
 		Assert.True(game.HasSaveGame);
@@ -150,7 +133,7 @@ public class SavingTests
 		game.newGame();
 		Assert.False(game.HasSaveGame);
 		player.saveEachTurn();
-		restart();
+		Game.restart();
 
 		Assert.False(player.getGameData().HasSaveGame);
 		Assert.Equal(0u, player.getGameData().getScoreValue());
@@ -167,7 +150,7 @@ public class SavingTests
 		player.saveTutorial();
 
 		// edited on the phone: one more character in each data part, the hash left as it was
-		restart(() =>
+		Game.restart(() =>
 		{
 			foreach (string key in keys)
 			{
@@ -191,7 +174,7 @@ public class SavingTests
 	public void eachSavePathWritesThePhoneAndTheCloudCopy()
 	{
 		string[] keys = { "aDateh", "default_hSI", "default_hSU", GAMES, "default_hSS", "default_hSP" };
-		signedIn();
+		Game.signedIn();
 		Game.toMainMenu();
 		player.getSetting().setBasicTutorialDone(true);
 		TutorialSystem.killTutorialIfAny();
@@ -233,7 +216,7 @@ public class SavingTests
 	[Fact]
 	public void cloudConflictKeepsTheCopyWithMoreHiveGames()
 	{
-		signedIn();
+		Game.signedIn();
 		Game.toMainMenu();
 		PlayerMetaData meta = player.getMetaData();
 		meta.addIntoAchievement(GlobalDefination.AchievementType.GAMECOUNT, string.Empty, 5);

@@ -31,12 +31,6 @@ public class SystemsTests
 		return pops.getPopUpByType(GD.PopType.POP_MENU_STORE) as PopUpShop;
 	}
 
-	static void toScene(GD.Scene _scene)
-	{
-		Assert.True(EngineLoop.RunUntil(() => GameSystem.CurrentScene == _scene && !GameSystem.isChangingScene, 10f));
-		EngineLoop.RunSeconds(1f);
-	}
-
 	// The tutorial's next prompt, read and closed by its button.
 	static void nextPrompt()
 	{
@@ -49,13 +43,7 @@ public class SystemsTests
 	// A finger pressed on _from, slid to _to and lifted.
 	static void drag(Vector3 _from, Vector3 _to)
 	{
-		Input.press(Game.screenPos(_from));
-		EngineLoop.Tick();
-		Input.moveTo(Game.screenPos((_from + _to) * 0.5f));
-		EngineLoop.Tick();
-		Input.moveTo(Game.screenPos(_to));
-		EngineLoop.Tick();
-		Input.release();
+		Game.drag(Game.screenPos(_from), Game.screenPos(_to));
 		EngineLoop.RunSeconds(1f);
 	}
 
@@ -113,7 +101,9 @@ public class SystemsTests
 		Assert.Equal(2999, gold);
 		Assert.Equal(items, powerItems);
 
-		Game.tap(((PopUpConfirmation)pops.getPopUpByType(GD.PopType.POP_CONFIRMATION)).m_btnYes.gameObject);
+		PopUpConfirmation ask = (PopUpConfirmation)pops.getPopUpByType(GD.PopType.POP_CONFIRMATION);
+		Assert.Equal(StringTable.getString(62).ToUpper(), ask.m_textMesh.text);
+		Game.tap(ask.m_btnYes.gameObject);
 		EngineLoop.RunSeconds(1f);
 		Assert.True(shop.m_goldTabButtons[0].gameObject.activeInHierarchy);
 		Assert.False(shop.m_itemTabButtons[0].gameObject.activeInHierarchy);
@@ -142,7 +132,7 @@ public class SystemsTests
 	{
 		Game.toMainMenu();
 		MainMenu.m_instance.SendMessage("changeToBeginGame");
-		toScene(GD.Scene.IN_GAME);
+		Game.waitForScene(GD.Scene.IN_GAME);
 
 		nextPrompt();
 		drag(Util.getTilePosAt(new Pos(3, 4), 0), Util.getTilePosAt(new Pos(3, 3), 0));
@@ -175,7 +165,7 @@ public class SystemsTests
 		player.getMetaData().addMaxAlien(SupremeScript.SUPREME_TYPE.ALIEN_EVOLVE_1);
 		player.getMetaData().addMaxAlien(SupremeScript.SUPREME_TYPE.ALIEN_EVOLVE_1);
 		GameSystem.changeScene(GD.Scene.ALIENS_COLLECTION, 0.6f, 0.6f);
-		toScene(GD.Scene.ALIENS_COLLECTION);
+		Game.waitForScene(GD.Scene.ALIENS_COLLECTION);
 		AliensCollection screen = (AliensCollection)Object.FindObjectOfType(typeof(AliensCollection));
 
 		Assert.Equal("2", screen.m_alienTiles[0].m_textObject.text);
@@ -189,7 +179,7 @@ public class SystemsTests
 		Assert.False(screen.m_maxAlienPop.gameObject.activeSelf);
 
 		Game.tap(screen.transform.Find("back").gameObject);
-		toScene(GD.Scene.MAIN_MENU);
+		Game.waitForScene(GD.Scene.MAIN_MENU);
 		Assert.NotNull(Object.FindObjectOfType(typeof(MainMenu)));
 	}
 
@@ -198,8 +188,7 @@ public class SystemsTests
 	[Fact]
 	public void aCloudSwapsDialogOkRefreshesTheMainMenu()
 	{
-		Application.platform = RuntimePlatform.Android;
-		Social.signInAccepted = true;
+		Game.signedIn();
 		Game.toMainMenu();
 		// the copy another phone saved: one hive game played
 		player.getMetaData().setIntoAchievement(GD.AchievementType.GAMECOUNT, string.Empty, 1);
