@@ -53,14 +53,14 @@ public class PopInPop : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	// "+500 GOLD": gold and sparks by their string-table names, the items by their ids
+	// "+500 GOLD": the inventory's item names; the sparks have none there
 	protected string getContentStr(ItemID _itemId, int _amount)
 	{
-		string itemName = _itemId.ToString();
-		if (_itemId == ItemID.GOLD)
-			itemName = StringTable.getString(275);
-		else if (_itemId == ItemID.FP_EXENTRY)
+		string itemName;
+		if (_itemId == ItemID.FP_EXENTRY)
 			itemName = StringTable.getString(321);
+		else
+			itemName = PlayerSystem.getInstance().getInventory().getItemName(_itemId);
 
 		return "+" + _amount.ToString("N0") + " " + itemName.ToUpper();
 	}
