@@ -69,6 +69,30 @@ public class GameSystem : MonoBehaviour
 		PlayerSystem.getInstance();
 	}
 
+	// The Android back key: an open pop-up takes it first; else the main menu (which quits the game when it has nothing
+	// to go back from) or the fast-pace board. The other scenes have no use for it.
+	void Update()
+	{
+		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+
+		if (MonoSingleton<PopUpManager>.Instance.hasPopStack())
+		{
+			MonoSingleton<PopUpManager>.Instance.closeFirstPopUp();
+		}
+		else if (CurrentScene == GlobalDefination.Scene.MAIN_MENU && MainMenu.m_instance != null)
+		{
+			if (!MainMenu.m_instance.onMainMenuClickBack())
+				Application.Quit();
+		}
+		else if (CurrentScene == GlobalDefination.Scene.FASTPACE_MODE)
+		{
+			FastPaceBoard board = FindObjectOfType(typeof(FastPaceBoard)) as FastPaceBoard;
+			if (board != null)
+				board.SendMessage("onBackAndroidClick");
+		}
+	}
+
 	public static bool isInstanceReady()
 	{
 		return (m_instance != null);

@@ -124,8 +124,12 @@ namespace UnityEngine
 
 		public static void Pause(bool paused) { broadcast("OnApplicationPause", paused); }
 
+		// Harness: the game has quit (Application.Quit, or the run's own end).
+		public static bool hasQuit { get; private set; }
+
 		public static void Quit()
 		{
+			hasQuit = true;
 			broadcast("OnApplicationQuit");
 			PlayerPrefs.Save();
 		}
@@ -145,6 +149,7 @@ namespace UnityEngine
 			s_toDestroy.Clear();
 			s_later.Clear();
 			s_frame = 0;
+			hasQuit = false;
 			s_hover = s_pressed = null;
 			Input.reset();
 			Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;

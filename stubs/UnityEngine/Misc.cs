@@ -14,12 +14,16 @@ namespace UnityEngine
 		public static int height { get; set; } = 960;
 	}
 
+	public enum KeyCode { Escape = 27 }
+
 	public static class Input
 	{
 		// Settable: tests put the pointer where they want.
 		public static Vector3 mousePosition { get; set; }
 
 		static bool s_held, s_pendingDown, s_pendingUp, s_down, s_up;
+		static KeyCode? s_pendingKey, s_key;
+		public static bool GetKeyDown(KeyCode _key) { return s_key == _key; }
 		public static bool GetMouseButtonDown(int _button) { return _button == 0 && s_down; }
 		public static bool GetMouseButton(int _button) { return _button == 0 && s_held; }
 		public static bool GetMouseButtonUp(int _button) { return _button == 0 && s_up; }
@@ -28,16 +32,24 @@ namespace UnityEngine
 		public static void press(Vector3 _screenPos) { mousePosition = _screenPos; s_pendingDown = true; }
 		public static void moveTo(Vector3 _screenPos) { mousePosition = _screenPos; }
 		public static void release() { s_pendingUp = true; }
+		// Harness: a key (the phone's back key is Escape) pressed and let go; it is down for the next frame only.
+		public static void pressKey(KeyCode _key) { s_pendingKey = _key; }
 
 		internal static void beginFrame()
 		{
 			s_down = s_pendingDown;
+			s_key = s_pendingKey;
+			s_pendingKey = null;
 			s_up = s_pendingUp && !s_pendingDown;
 			s_pendingDown = false;
 			if (s_up) s_pendingUp = false;
 			s_held = (s_held || s_down) && !s_up;
 		}
-		internal static void reset() { s_held = s_pendingDown = s_pendingUp = s_down = s_up = false; }
+		internal static void reset()
+		{
+			s_held = s_pendingDown = s_pendingUp = s_down = s_up = false;
+			s_key = s_pendingKey = null;
+		}
 	}
 
 	public static class Handheld

@@ -6,7 +6,7 @@ using static GlobalDefination;
 using CELL = TileScript.CELL_TYPE;
 
 // Fast-pace (blitz): the selection screen, the timed round on FastPaceBoard through FastPaceBackEnd, its pause and end
-// panels (issue 11's fast-pace test; jobs 33–50).
+// panels.
 public class FastPaceTests
 {
 	public FastPaceTests() { Game.fresh(); }
@@ -254,7 +254,8 @@ public class FastPaceTests
 		Assert.False(hud.m_pausePanel.gameObject.activeSelf);
 		Assert.NotEqual(paused, backEnd.StrCounterTimer);
 
-		hud.m_board.gameObject.SendMessage("onBackAndroidClick");
+		Input.pressKey(KeyCode.Escape);
+		EngineLoop.Tick();
 		Assert.True(hud.m_pausePanel.gameObject.activeSelf);
 		EngineLoop.RunSeconds(1f);
 		Game.tap(hud.m_pausePanel.m_resumeButton.gameObject);

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using GD = GlobalDefination;
 
-// The main menu's jobs (3–14), each by its button's handler on the running main menu.
+// The main menu's jobs, each by its button's handler on the running main menu.
 public class MainMenuTests
 {
 	public MainMenuTests() { Game.fresh(); }
@@ -48,7 +48,6 @@ public class MainMenuTests
 		return null;
 	}
 
-	// Job 3
 	[Fact]
 	public void playSlidesTheMenuAwayToTheModeButtons()
 	{
@@ -62,24 +61,36 @@ public class MainMenuTests
 		Assert.True(menu.onMainMenuClickBack());
 	}
 
-	// Job 4: back (also the Android back key, which goes on to quit when the menu has nothing to go back from)
+	// Back, by the menu's button or the phone's back key; the key first closes an open pop-up, and quits the game when
+	// the menu has nothing to go back from.
 	[Fact]
-	public void backFromTheModeButtonsBringsTheMenuBack()
+	public void backFromTheModeButtonsBringsTheMenuBackAndTheBackKeyThenQuits()
 	{
 		Game.toMainMenu();
 		float logoY = menu.m_logoObject.transform.position.y;
-		Assert.False(menu.onMainMenuClickBack());
 		press("onMainMenuClickPlay");
-
-		Assert.True(menu.onMainMenuClickBack());
-		EngineLoop.RunSeconds(1.5f);
-
+		press("onMainMenuClickBack");
 		Assert.True(menu.m_mainMenuButtons.activeSelf);
 		Assert.Equal(logoY, menu.m_logoObject.transform.position.y, 1);
-		Assert.False(menu.onMainMenuClickBack());
+
+		press("openOptionPop");
+		backKey();
+		Assert.False(pops.hasPopStack());
+		press("onMainMenuClickPlay");
+		backKey();
+		Assert.True(menu.m_mainMenuButtons.activeSelf);
+		Assert.False(EngineLoop.hasQuit);
+		backKey();
+		Assert.True(EngineLoop.hasQuit);
 	}
 
-	// Job 5: the first hive game starts with the first-game boosts
+	static void backKey()
+	{
+		Input.pressKey(KeyCode.Escape);
+		EngineLoop.RunSeconds(1.5f);
+	}
+
+	// The first hive game starts with the first-game boosts
 	[Fact]
 	public void hiveModeStartsTheFirstGameWithItsBoosts()
 	{
@@ -124,7 +135,6 @@ public class MainMenuTests
 		Assert.Equal(1234u, player.getGameData().getScoreValue());
 	}
 
-	// Job 6
 	[Fact]
 	public void fastPaceIsLockedUntilOneHiveGame()
 	{
@@ -149,7 +159,7 @@ public class MainMenuTests
 		Assert.Equal(GD.Scene.FASTPACE_SELECTION, GameSystem.CurrentScene);
 	}
 
-	// Jobs 7–10: the options, the help, the Google Play settings and, once the tutorial is done, the store (on its item tab)
+	// The options, the help, the Google Play settings and, once the tutorial is done, the store (on its item tab)
 	// with the mode buttons
 	[Fact]
 	public void theMenuButtonsOpenTheirPopUps()
@@ -173,7 +183,7 @@ public class MainMenuTests
 		}
 	}
 
-	// Job 11: Chartboost's more-apps page, which this player never has: the loading mask comes and goes
+	// Chartboost's more-apps page, which this player never has: the loading mask comes and goes
 	[Fact]
 	public void moreGamesWithoutAPageToShowGivesTheMenuBack()
 	{
@@ -187,7 +197,7 @@ public class MainMenuTests
 		Assert.False(pops.m_mask.activeSelf);
 	}
 
-	// Job 12: the golden fairy comes only with a video ready, which this player never has
+	// The golden fairy comes only with a video ready, which this player never has
 	[Fact]
 	public void theGoldenFairyStaysAwayWithoutAVideo()
 	{
@@ -198,7 +208,6 @@ public class MainMenuTests
 		Assert.False(menu.m_fairyButton.gameObject.activeSelf);
 	}
 
-	// Job 13
 	[Fact]
 	public void debugResetStartsThePlayerOver()
 	{
