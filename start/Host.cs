@@ -35,6 +35,8 @@ public static class Host
 	// The game as Unity opens it: prefabs and scenes in place, then the splash scene.
 	public static void open()
 	{
+		// The game ships for Android phones: the start is Unity on such a phone.
+		Application.platform = RuntimePlatform.Android;
 		Resources.Register("Prefab/EffectSystem", Prefabs.Create<EffectSystem>("EffectSystem", false).gameObject);
 		foreach (KeyValuePair<GlobalDefination.PopType, Type> pop in s_popUps)
 			PoolBoss.RegisterPrefab(popUp((PopUpBase)Prefabs.Create(pop.Value, pop.Key.ToString(), false)).transform);
@@ -128,6 +130,11 @@ public static class Host
 				b.Add((c.m_btnYes, GlobalDefination.ControllerAction.onConfirmationYes));
 				b.Add((c.m_btnNo, GlobalDefination.ControllerAction.onConfirmationNo));
 				b.Add((c.m_btnOk, GlobalDefination.ControllerAction.onConfirmationYes));
+				break;
+			case PopUpFairy f:
+				b.Add((f.m_btnYes, GlobalDefination.ControllerAction.onConfirmationYes));
+				b.Add((f.m_btnNo, GlobalDefination.ControllerAction.onConfirmationNo));
+				b.Add((f.m_btnClaim, GlobalDefination.ControllerAction.closeThePop));
 				break;
 			case PopUpHelp h:
 				// seven pages (the shop's wormhole page is the sixth, fast-pace's the seventh), each a sprite and a text prefab
@@ -373,7 +380,8 @@ public static class Host
 		drops.m_firstTimeDrops = drop(A1, 5, F1, 4, MINE, 2, BOT, 1);
 		drops.m_subsequenceTimeDrops = drop(A1, 5, F1, 3, MINE, 2, BOT, 3);
 
-		hud.m_scoreUi.gameObject.AddComponent<TextMesh>();
+		UnityEngine.Object.DestroyImmediate(hud.m_scoreUi.m_tx.gameObject);
+		hud.m_scoreUi.m_tx = hud.m_scoreUi.gameObject.AddComponent<TextMesh>();
 		hud.m_expUi.m_expBar.AddComponent<MeshFilter>();
 		hud.m_expUi.m_lvlText.AddComponent<TextMesh>();
 		hud.m_floatingObjectPrefab.gameObject.SetActive(false);

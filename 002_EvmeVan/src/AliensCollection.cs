@@ -24,7 +24,7 @@ public class AliensCollection : MonoBehaviour
 		if (m_isEndGameHappen)
 		{
 			m_isEndGameHappen = false;
-			MonoSingleton<AudioManager>.Instance.ChangeBGM(Music.HIVE_MODE, 0.6f, 0.6f);
+			MonoSingleton<AudioManager>.Instance.PlayBGM(true, 0.6f);
 		}
 
 		for (int i = 0; i < m_alienTiles.Length; i++)

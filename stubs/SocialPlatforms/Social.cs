@@ -87,10 +87,14 @@ namespace UnityEngine.SocialPlatforms
 		public string id { get { return authenticated ? Social.userId : "0"; } }
 		public string userName { get { return authenticated ? Social.userName : string.Empty; } }
 
+		// The sign-in goes over the network: its answer arrives in a later frame.
 		public void Authenticate(Action<bool> _callback)
 		{
-			authenticated = Social.signInAccepted;
-			_callback(authenticated);
+			EngineLoop.later(() =>
+			{
+				authenticated = Social.signInAccepted;
+				_callback(authenticated);
+			});
 		}
 	}
 

@@ -16,7 +16,7 @@ static class Game
 	[ModuleInitializer]
 	internal static void snapshot()
 	{
-		foreach (Assembly a in new[] { typeof(GameSystem).Assembly, typeof(EngineLoop).Assembly })
+		foreach (Assembly a in new[] { typeof(GameSystem).Assembly, typeof(EngineLoop).Assembly, typeof(PelroLia.MetroCommon.Common).Assembly })
 			foreach (Type t in a.GetTypes())
 			{
 				if (t.ContainsGenericParameters) continue;
@@ -52,13 +52,6 @@ static class Game
 		Application.persistentDataPath = folder;
 		_whileClosed?.Invoke();
 		toMainMenu();
-	}
-
-	// Signed in to Google Play on an Android phone: the cloud copy goes through GServiceAndroid.
-	public static void signedIn()
-	{
-		Application.platform = RuntimePlatform.Android;
-		Social.signInAccepted = true;
 	}
 
 	// The change to _scene done, then its fade-in mask gone (until then it takes the taps).

@@ -4,7 +4,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-// The pop-up jobs 51–69, each from the pop-up opened the way the game opens it, through the buttons its prefab wires.
+// The pop-ups' jobs, each from the pop-up opened the way the game opens it, through the buttons its prefab wires.
 public class PopUpTests
 {
 	public PopUpTests() { Game.fresh(); }
@@ -158,7 +158,6 @@ public class PopUpTests
 	[Fact]
 	public void googlePlayButtonSignsInShowingThePlayerThenSignsOut()
 	{
-		Application.platform = RuntimePlatform.Android;
 		Game.toMainMenu();
 		Social.signInAccepted = true;
 		MainMenu.m_instance.SendMessage("onMainMenuGPlayClick");
@@ -172,6 +171,19 @@ public class PopUpTests
 		Game.tap(gplay.m_button.gameObject);
 		Assert.False(GameAgent.Instance.isLogined());
 		Assert.Equal(signedOut, gplay.m_playerName.text);
+	}
+
+	// The refused sign-in answers a frame later; the options' retry then ends with nobody signed in.
+	[Fact]
+	public void leaderboardWithTheSignInRefusedLeavesNobodySignedIn()
+	{
+		PopUpOption option = openOptions();
+		EngineLoop.RunSeconds(1f);
+		Game.tap(option.m_leaderboardButton.gameObject);
+		EngineLoop.RunSeconds(3f);
+
+		Assert.False(GameAgent.Instance.isLogined() || GameAgent.Instance.isLoggingIn());
+		Assert.True(option.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// Saving (job 70) and the player's data coming back at the next start (issue 9).
+// Saving, and the player's data coming back at the next start.
 public class SavingTests
 {
 	public SavingTests() { Game.fresh(); }
@@ -174,7 +174,7 @@ public class SavingTests
 	public void eachSavePathWritesThePhoneAndTheCloudCopy()
 	{
 		string[] keys = { "aDateh", "default_hSI", "default_hSU", GAMES, "default_hSS", "default_hSP" };
-		Game.signedIn();
+		Social.signInAccepted = true;
 		Game.toMainMenu();
 		player.getSetting().setBasicTutorialDone(true);
 		TutorialSystem.killTutorialIfAny();
@@ -216,7 +216,7 @@ public class SavingTests
 	[Fact]
 	public void cloudConflictKeepsTheCopyWithMoreHiveGames()
 	{
-		Game.signedIn();
+		Social.signInAccepted = true;
 		Game.toMainMenu();
 		PlayerMetaData meta = player.getMetaData();
 		meta.addIntoAchievement(GlobalDefination.AchievementType.GAMECOUNT, string.Empty, 5);

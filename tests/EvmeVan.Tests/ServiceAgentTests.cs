@@ -9,24 +9,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ServiceAgentTests : IDisposable
+public class ServiceAgentTests
 {
 	public ServiceAgentTests()
 	{
-		EngineLoop.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "evmevan-agents-" + Guid.NewGuid().ToString("N"));
+		Game.fresh();
 		Application.platform = RuntimePlatform.Android;
-		Social.signInAccepted = false;
-		GoogleIAB.testPurchasePaid = false;
-		GoogleIAB.testPurchases.Clear();
-		GoogleIAB.testSkus.Clear();
-	}
-
-	public void Dispose()
-	{
-		Application.platform = RuntimePlatform.LinuxPlayer;
-		Social.signInAccepted = false;
-		GoogleIAB.testPurchasePaid = false;
 	}
 
 	// The verify post runs on a real socket: give it wall-clock time while frames pass.
@@ -40,8 +28,10 @@ public class ServiceAgentTests : IDisposable
 	{
 		GameAgent.createInstanceIfNeed();
 		GameAgent.Instance.setupClient();
+		EngineLoop.Tick();
 		GSCode? code = null;
 		GameAgent.Instance.connect(_c => code = _c, true);
+		EngineLoop.Tick();
 
 		Assert.Equal(GSCode.FAIL, code);
 		Assert.False(GameAgent.Instance.isLogined());
@@ -54,6 +44,7 @@ public class ServiceAgentTests : IDisposable
 		const string blob = "aDateh=1$default_hSI=1|GOLD:500|9f2c$";
 		Social.signInAccepted = true;
 		GameAgent.Instance.setupClient();
+		EngineLoop.Tick();
 		Assert.True(GameAgent.Instance.isLogined());
 
 		GSCode? saved = null, loaded = null;
@@ -138,7 +129,7 @@ public class ServiceAgentTests : IDisposable
 		screen.m_uiLogin = obj.AddComponent<Text>();
 		screen.m_uiSaveData = obj.AddComponent<InputField>();
 		screen.m_uiScoreData = obj.AddComponent<InputField>();
-		EngineLoop.Tick();
+		EngineLoop.RunFrames(2);
 
 		screen.OnLoginButtonClicked();
 		Assert.Equal("Logout", screen.m_uiLogin.text);

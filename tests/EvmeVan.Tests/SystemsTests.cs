@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using GD = GlobalDefination;
 
-// The game's hub systems (issue 8): the scene flow, the shop, in-app purchase, the native dialog, the basic tutorial
+// The game's hub systems: the scene flow, the shop, in-app purchase, the native dialog, the basic tutorial
 // and the aliens collection.
 public class SystemsTests
 {
@@ -67,7 +67,7 @@ public class SystemsTests
 		Assert.NotNull(Object.FindObjectOfType(typeof(BoostMenu)));
 	}
 
-	// Job 65: the first tap on an entry chooses it, the second buys it; the purchase is saved as the shop closes.
+	// The first tap on an entry chooses it, the second buys it; the purchase is saved as the shop closes.
 	[Fact]
 	public void buyingWithGoldTakesTheGoldAndAddsTheItems()
 	{
@@ -109,7 +109,7 @@ public class SystemsTests
 		Assert.False(shop.m_itemTabButtons[0].gameObject.activeInHierarchy);
 	}
 
-	// Job 66: billing reports the purchase unpaid (the player cancelled).
+	// Billing reports the purchase unpaid (the player cancelled).
 	[Fact]
 	public void anInAppPurchaseLeftUnpaidCreditsNothing()
 	{
@@ -183,12 +183,12 @@ public class SystemsTests
 		Assert.NotNull(Object.FindObjectOfType(typeof(MainMenu)));
 	}
 
-	// Job 14 and the native dialog: a cloud copy with more hive games replaces this phone's data; the dialog's OK
+	// The native dialog: a cloud copy with more hive games replaces this phone's data; the dialog's OK
 	// refreshes the main menu's buttons.
 	[Fact]
 	public void aCloudSwapsDialogOkRefreshesTheMainMenu()
 	{
-		Game.signedIn();
+		Social.signInAccepted = true;
 		Game.toMainMenu();
 		// the copy another phone saved: one hive game played
 		player.getMetaData().setIntoAchievement(GD.AchievementType.GAMECOUNT, string.Empty, 1);
