@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GlobalDefination;
 
-// The boost menu before a hive game (BEGIN_GAME, jobs 15–20).
+// The boost menu before a hive game (BEGIN_GAME).
 public class BoostMenuTests
 {
 	BoostMenu m_menu;

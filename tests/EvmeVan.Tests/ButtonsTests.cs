@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 10: a tap reaches its handler with the button's value; a disabled button sends nothing; pop-ups queue.
+// The buttons: a tap reaches its handler with the button's value; a disabled button sends nothing; pop-ups queue.
 public class ButtonsTests
 {
 	public ButtonsTests() { Game.fresh(); }

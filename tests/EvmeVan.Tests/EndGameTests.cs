@@ -77,14 +77,23 @@ public class EndGameTests
 		Assert.Equal(GlobalDefination.Scene.ALIENS_COLLECTION, GameSystem.CurrentScene);
 	}
 
-	[Fact]
-	public void aNewHighScoreAfterTheThirdGameAsksForARatingOnce()
+	// The prompt waits for its answer: "Rate now" opens the store page and pays the rating gold, "No thanks" neither.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void aNewHighScoreAfterTheThirdGameAsksForARatingOnce(bool _rate)
 	{
 		shownEndGame();
-
-		Assert.Equal("market://details?id=com.evmevan.alienhive", Application.lastOpenedURL);
-		Assert.True(PlayerSystem.getInstance().getSetting().is5StarGoldGive());
+		int gold = gameGold();
 		Assert.Equal(1, PlayerSystem.getInstance().getSetting().Rate5StarPopCount);
+		Assert.Null(Application.lastOpenedURL);
+
+		PelroLia.MetroCommon.Common.PressOptionButton(_rate);
+		EngineLoop.Tick();
+
+		Assert.Equal(_rate ? "market://details?id=com.evmevan.alienhive" : null, Application.lastOpenedURL);
+		Assert.Equal(_rate, PlayerSystem.getInstance().getSetting().is5StarGoldGive());
+		Assert.Equal(_rate, gameGold() > gold);
 	}
 
 	static int gameGold() { return PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.GOLD); }
