@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's Screen, Input, Handheld, JsonUtility, Android interop, WWWForm, GUILayout and script attributes.
+// Stands in for UnityEngine's Screen, Input and KeyCode, Handheld, JsonUtility, Android interop, WWWForm, GUILayout and script attributes.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
