@@ -64,7 +64,7 @@ public class AdDuplexAgent
             AppId = _appId,
             HorizontalAlignment = AdDuplexHorizontalAlignment.Center,
             VerticalAlignment = AdDuplexVerticalAlignment.Bottom,         
-            IsTest = true             
+            IsTest = LogUtil.m_isDebugOn
         });
 
         m_isBannerInit = true;

@@ -203,7 +203,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 	// 루프사운드 정지 - 재생중이 아닌 id는 무시
 	public void StopLoopSound( LoopAudio _loopAudioId )
 	{
-		if( m_sfxOnOff && m_loopList.Contains(_loopAudioId) )
+		if( m_loopList.Contains(_loopAudioId) )
 		{
 			m_loopSoundClipList[_loopAudioId].Stop();
 			m_loopList.Remove(_loopAudioId);
@@ -223,7 +223,10 @@ public class AudioManager : MonoSingleton<AudioManager>
 	public void StopAllLoopSound()
 	{
 		if( m_sfxOnOff == false )
+		{
+			m_loopList.Clear();
 			return;
+		}
 
 		while( m_loopList.Count > 0 )
 		{
@@ -292,6 +295,10 @@ public class AudioManager : MonoSingleton<AudioManager>
 				m_bgm.Stop();
 			}
 		}
+		else
+		{
+			m_bgm.Stop();
+		}
 	}
 
 	// 애니메이션 없이 바로 변경 - BGM OFF 상태에서도 음원변경해줌
@@ -343,7 +350,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 		// 우선 fade out 시작.
 		fadeMusicOut( _outTime);
 		// fade out 끝나면.
-		yield return new WaitForSeconds( 0.81f);
+		yield return new WaitForSeconds( _outTime);
 		// change
 		m_bgm.clip = m_bgmClipList[ _newMusic];
 		m_bgm.Play();

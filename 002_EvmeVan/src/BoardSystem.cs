@@ -1503,6 +1503,7 @@ public class BoardSystem : BaseBoardSystem
 							setHighLight(TileScript.CELL_TYPE.POWER_HIGHLIGHT_FRUIT, tilePos.x + sameDirPos[i].x, tilePos.y + sameDirPos[i].y, 1);
 							m_affectedTileList.Add(m_tileData[tilePos.x, tilePos.y]);
 							m_affectedTileList.Add(m_tileData[tilePos.x + sameDirPos[i].x, tilePos.y + sameDirPos[i].y]);
+							break;
 						}
 					}
 				}

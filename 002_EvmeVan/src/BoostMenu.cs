@@ -127,9 +127,6 @@ public class BoostMenu : BeginGame
 			}
 			else
 			{
-				PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, -num);
-				PlayerSystem.getInstance().saveAfterShop();
-				this.onRefresh();
 				SlotAnimationInfo[] animation = null;
 				int speed = 0;
 				bool flag2 = false;
@@ -160,6 +157,9 @@ public class BoostMenu : BeginGame
 				}
 				if (flag2)
 				{
+					PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, -num);
+					PlayerSystem.getInstance().saveAfterShop();
+					this.onRefresh();
 					this.m_diceCount++;
 					this.m_isAnimating = true;
 					this.m_spinBtn.setAvailable(false);

@@ -278,6 +278,6 @@ public class FacebookActionManager : MonoBehaviour
 	private void LoginWithPublishPermissionCallback(Facebook.Unity.ILoginResult result) 
 	{
 		onProgressDone();
-		fbLoginProcessing(Facebook.Unity.FB.IsLoggedIn, result.Error);
+		fbLoginProcessing(Facebook.Unity.FB.IsLoggedIn && isPublishStreamOn(), result.Error);
 	}
 }

@@ -522,8 +522,8 @@ public class FastPaceBackEnd : MonoBehaviour {
 
         while ( m_exp >= m_nextLevelExp ) {
             m_exp -= m_nextLevelExp;
-            calculateNextLevelExp ();
             m_level++;
+            calculateNextLevelExp ();
             if (m_isSecondChanceApplied) {
                 m_levelX++;
             }

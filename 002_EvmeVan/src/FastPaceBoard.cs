@@ -49,7 +49,7 @@ public class FastPaceBoard : BaseBoardSystem
 
     private void setIndicator(Pos _indiPos)
     {
-        m_tileIndicator.transform.position = (m_tileData[_indiPos.x, _indiPos.y].objPos -= new Vector3(0, 0, 1.0f));
+        m_tileIndicator.transform.position = (m_tileData[_indiPos.x, _indiPos.y].objPos - new Vector3(0, 0, 1.0f));
         m_tileIndicator.SetActive(true);
 
         m_isIndicatorOnOff = true;

@@ -70,7 +70,7 @@ public class FastPacePausePanel : MonoBehaviour
 			BaseBoardSystem.m_emergencyClickStatus = false;
 		}
 
-		StartCoroutine(hideThePanel());
+		StartCoroutine("hideThePanel");
 	}
 
 	void onOptToggleSound()
@@ -116,7 +116,7 @@ public class FastPacePausePanel : MonoBehaviour
 		gameObject.SetActive(true);
 		m_uiPanel.setUpdateOff();
 		FastPaceBackEnd.Instance.pauseTimer();
-		StartCoroutine(animateThePanel());
+		StartCoroutine("animateThePanel");
 	}
 
 	IEnumerator animateThePanel()

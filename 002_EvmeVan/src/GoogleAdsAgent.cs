@@ -403,11 +403,11 @@ public class GoogleAdsAgent : MonoBehaviour
 		{
 			m_videoAdsCallback(m_isVideoAdsRewarding);
 			m_videoAdsCallback = null;
-			m_isVideoAdsRewarding = false;
-			m_isVideoAdsPlaying = false;
-			m_isVideoAdsDone = false;
-			Time.timeScale = m_timeScaleNow;
 		}
+		m_isVideoAdsRewarding = false;
+		m_isVideoAdsPlaying = false;
+		m_isVideoAdsDone = false;
+		Time.timeScale = m_timeScaleNow;
 	}
 
 

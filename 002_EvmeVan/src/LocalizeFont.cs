@@ -18,12 +18,14 @@ public class LocalizeFont : MonoBehaviour
 	
 	private TextMesh m_textMesh = null;
 	private Transform m_transform = null;
+	private Vector3 m_oriPosition;
 	FontSettings.FontDict fontSettings;
 	public List<FontProperties> m_fontProperties;
 	
 	void Awake()
 	{
 		m_textMesh = GetComponent<TextMesh>();		
+		m_oriPosition = gameObject.transform.localPosition;
 		FontSystem.getInstance().registerCallback(onChangeLanguage);
 	}
 	
@@ -49,7 +51,7 @@ public class LocalizeFont : MonoBehaviour
 		{
 			m_textMesh.fontSize = curSetting.m_fontSize;
 			m_textMesh.lineSpacing = curSetting.m_lineSpacing;
-			gameObject.transform.localPosition += Vector3.up * curSetting.m_yOffset;						
+			gameObject.transform.localPosition = m_oriPosition + Vector3.up * curSetting.m_yOffset;						
 		}
 	}
 	

@@ -149,12 +149,15 @@ public class MovementSystem : MonoBehaviour {
     }
     public void endAllEffects()
     {
+        StopAllCoroutines();
         for (int i = 0; i < m_moveData.Count; i++)
         {
             if (m_moveData[i].isObjectNeededDestory)
             {
                 DestroyImmediate(m_moveData[i].MoveAbleObject);
             }else{
+                iTween.Stop(m_moveData[i].MoveAbleObject);
+                m_moveData[i].MoveAbleObject.SetActive(true);
                 m_moveData[i].MoveAbleObject.transform.position = (m_moveData[i].TargetLocation + new Vector3(0f, 0f, 1f));
             }
         }

@@ -55,7 +55,7 @@ public class PopUpConfirmation : PopUpBase {
 	
 	public override void onBackPressed()
 	{
-		onConfirmationNo();
+		if(m_btnNo == null || m_btnNo.isClickable) onConfirmationNo();
 	}
 	//********** end **********//
 

@@ -99,9 +99,10 @@ public class PopUpFreeGold : PopUpBase
 
 	private void OnVideoPlayed(bool _success)
 	{
+		AudioListener.pause = false;
+		GameSystem.m_isWatchingVideo = false;
 		if (_success)
 		{
-			AudioListener.pause = false;
 			int goldAmount = UnityEngine.Random.Range(100, 501);
 			LogUtil.Log("On Video Finished: " + goldAmount);
 			PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, goldAmount);

@@ -12,6 +12,15 @@ public class PopUpLevelUp : PopUpBase
 	public SpriteButtonWithText m_btnOk;
 
 	protected GlobalDefination.onVoidFunction m_callBack;
+	protected float m_yPosEnergy;
+	protected float m_yPosGold;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		m_yPosEnergy = m_energy.transform.localPosition.y;
+		m_yPosGold = m_gold.transform.localPosition.y;
+	}
 
 	public override void readyThePop()
 	{
@@ -36,7 +45,11 @@ public class PopUpLevelUp : PopUpBase
 		m_gold.text = "+ " + _gold;
 
 		if( _energy2 != 0 )
+		{
+			m_energy.transform.localPosition = new Vector3(m_energy.transform.localPosition.x, m_yPosEnergy, m_energy.transform.localPosition.z);
+			m_energy2.gameObject.SetActive(true);
 			m_energy2.text = "+ " + _energy2;
+		}
 		else
 		{
 			m_energy.transform.localPosition = new Vector3(m_energy.transform.localPosition.x, m_yPosAlone, m_energy.transform.localPosition.z);
@@ -44,7 +57,11 @@ public class PopUpLevelUp : PopUpBase
 		}
 
 		if( _gold2 != 0 )
+		{
+			m_gold.transform.localPosition = new Vector3(m_gold.transform.localPosition.x, m_yPosGold, m_gold.transform.localPosition.z);
+			m_gold2.gameObject.SetActive(true);
 			m_gold2.text = "+ " + _gold2;
+		}
 		else
 		{
 			m_gold.transform.localPosition = new Vector3(m_gold.transform.localPosition.x, m_yPosAlone, m_gold.transform.localPosition.z);
@@ -60,6 +77,7 @@ public class PopUpLevelUp : PopUpBase
 		if( temp1 > 0 )
 		{
 			m_text1.setSprite("combo_number_" + temp1);
+			m_text2.gameObject.SetActive(true);
 			m_text2.setSprite("combo_number_" + temp2);
 		}
 		else

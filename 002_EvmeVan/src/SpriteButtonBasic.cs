@@ -25,7 +25,7 @@ public class SpriteButtonBasic : ButtonBasic
 		m_renderer = GetComponent<Renderer>();
 	}
 
-	protected bool isClickable
+	public bool isClickable
 	{
 		get { return m_isAvailable && m_isEnabled; }
 	}

@@ -75,6 +75,7 @@ public partial class TileScript : MonoBehaviour
 	protected float m_nextTimeAnimationStart = 0.0f;
 
     protected bool m_isPlayingBigBubble = false;
+	protected Coroutine m_aniRoutine;
 
 	public void setBoardTileType(bool _isBoardTile)
 	{
@@ -88,7 +89,7 @@ public partial class TileScript : MonoBehaviour
 	{
 		if (!m_isAnimationDone) {
 			m_isAnimationDone = true;
-			StopCoroutine ("playTheAnimation");
+			StopCoroutine (m_aniRoutine);
 		}
 
 		if (_showStill) 
@@ -119,7 +120,7 @@ public partial class TileScript : MonoBehaviour
 	{
 		m_isAnimationDone = false;
 		m_tileAniInfo = TileSpriteSheet.Instance.getTileAnimationByName(type.ToString()+"_"+aniType.ToString());
-		StartCoroutine(playTheAnimation ());;
+		m_aniRoutine = StartCoroutine(playTheAnimation ());;
 	}
 
 	public void playMaxAlienFlyToSky()
@@ -128,7 +129,7 @@ public partial class TileScript : MonoBehaviour
 		TILE_TYPE aniType = TILE_TYPE.STANCE;
 		m_tileAniInfo = TileSpriteSheet.Instance.getTileAnimationByName(type.ToString()+"_"+aniType.ToString());
 		m_aniCallBack = onPlayFlyTail;
-		StartCoroutine(playTheAnimation (0.2f, false));
+		m_aniRoutine = StartCoroutine(playTheAnimation (0.2f, false));
 	}
 
 	void onPlayFlyTail()
@@ -272,7 +273,7 @@ public partial class TileScript : MonoBehaviour
 					m_aniCallBack = showStillFrame;
 					
 					float _randomIdleEvent = Random.Range (0.0f, 1.0f);
-					StartCoroutine (playTheAnimation (0, _randomIdleEvent < 0.1f));
+					m_aniRoutine = StartCoroutine (playTheAnimation (0, _randomIdleEvent < 0.1f));
 				}
 			}
 			yield return new WaitForSeconds(0.5f);
@@ -369,8 +370,7 @@ public partial class TileScript : MonoBehaviour
 
 	public CELL_TYPE convertToMine()
 	{
-		m_type = CELL_TYPE.MINE_DAY;
-		setupTile(m_type, 0f, TILE_TYPE.STILL);
+		setupTile(CELL_TYPE.MINE_DAY, 0f, TILE_TYPE.STILL);
 		return m_type;
 	}
 		

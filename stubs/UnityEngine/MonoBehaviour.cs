@@ -58,6 +58,7 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string _method) { stop(c => c.m_name == _method); }
+		public void StopCoroutine(Coroutine _routine) { stop(c => c == _routine); }
 		public void StopAllCoroutines() { stop(c => true); }
 		void stop(Predicate<Coroutine> _match)
 		{

@@ -83,6 +83,20 @@ public class BoostMenuTests
 	}
 
 	[Fact]
+	public void withEveryOpenSlotLockedTheSpinTakesNoGold()
+	{
+		toBoostMenu(1000);
+		spin();
+		for (int i = 0; i < 3; i++)
+			Game.tap(m_menu.m_slots[i].gameObject);
+
+		Game.tap(m_menu.m_spinBtn.gameObject);
+
+		Assert.Equal(750, inventory.getItemAmount(ItemID.GOLD));
+		Assert.Equal("500", m_menu.m_spinBtn.m_textMesh.text);
+	}
+
+	[Fact]
 	public void backAfterASpinAsksBeforeLeaving()
 	{
 		toBoostMenu(1000);

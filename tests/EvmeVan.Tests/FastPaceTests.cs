@@ -296,6 +296,51 @@ public class FastPaceTests
 		Assert.False(AudioManager.Instance.m_bgmOnOff);
 	}
 
+	// The alarm of the last ten seconds is stopped with the sound off, by quitting the round or by its end.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void theLastSecondsAlarmStoppedWithTheSoundOffStaysStoppedWhenTheSoundComesBack(bool _quit)
+	{
+		player(1);
+		FastPaceUiPanel hud = toRound();
+		AudioSource alarm = AudioManager.Instance.m_loopSound.GetComponent<AudioSource>();
+		Assert.True(EngineLoop.RunUntil(() => alarm.isPlaying, 70f));
+		Game.tap(hud.m_pauseButton.gameObject);
+		EngineLoop.RunSeconds(1f);
+		Game.tap(hud.m_pausePanel.m_soundToggleButton.gameObject);
+		if (_quit)
+		{
+			Game.tap(hud.m_pausePanel.transform.Find("quit").gameObject);
+			Game.tap(find<PopUpConfirmation>(PopType.POP_CONFIRMATION).m_btnYes.gameObject);
+			Game.waitForScene(Scene.MAIN_MENU);
+		}
+		else
+		{
+			Game.tap(hud.m_pausePanel.m_resumeButton.gameObject);
+			runToTheEnd(hud);
+		}
+
+		AudioManager.Instance.ToggleSFX();
+
+		Assert.True(AudioManager.Instance.m_sfxOnOff);
+		Assert.False(alarm.isPlaying);
+	}
+
+	[Fact]
+	public void aTappedTileShowsTheMoveIndicatorAndKeepsItsPlace()
+	{
+		player(1);
+		FastPaceUiPanel hud = toRound();
+		TileData[,] cells = setBoard(hud.m_board);
+		Vector3 place = cells[2, 2].objPos;
+
+		Game.tap(cells[2, 2].obj);
+
+		Assert.True(GameObject.Find("tile_Indicator").activeSelf);
+		Assert.Equal(place, cells[2, 2].objPos);
+	}
+
 	[Fact]
 	public void helpOpensOnTheBlitzPage()
 	{

@@ -104,6 +104,26 @@ public class HiveBoardTests
 	}
 
 	[Fact]
+	public void theLevelUpPopShownAgainShowsTwoDigitsAndTheBoosterRows()
+	{
+		Hive.open(Hive.map(T.FRUIT_01, T.FRUIT_02));
+		PopUpLevelUp pop = GameSystem.InGamePanel.m_levelUpPop;
+		float y = pop.m_energy.transform.localPosition.y;
+		pop.m_yPosAlone = y - 20f;
+		pop.readyThePop();
+		pop.setPopUpText(9, 30, 100, 0, 0);
+		Assert.False(pop.m_text2.gameObject.activeSelf || pop.m_energy2.gameObject.activeSelf);
+
+		pop.readyThePop();
+		pop.setPopUpText(10, 30, 100, 15, 50);
+
+		Assert.True(pop.m_text2.gameObject.activeSelf);
+		Assert.True(pop.m_energy2.gameObject.activeSelf && pop.m_gold2.gameObject.activeSelf);
+		Assert.Equal(y, pop.m_energy.transform.localPosition.y);
+		Assert.Equal("+ 50", pop.m_gold2.text);
+	}
+
+	[Fact]
 	public void whenTheEnergyRunsOutInTheFirstGamesTheGameEndsWithNoSecondChance()
 	{
 		Hive.open(Hive.map(T.FRUIT_01, T.FRUIT_02), () => Hive.data.useEnergy(99));
@@ -176,6 +196,22 @@ public class HiveBoardTests
 		Assert.Equal(fruits - 1, PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.FRUIT));
 		Assert.Equal(4u, Hive.data.getScoreValue());
 		Assert.Equal(100, Hive.data.getEnergyLeft());
+	}
+
+	[Fact]
+	public void aMagicFruitOnATileWithTwoAlikeNeighboursTakesOnlyTheHighlightedOne()
+	{
+		T[] map = Hive.map(T.FRUIT_01, T.FRUIT_02);
+		map[4 * 6 + 2] = T.ALIEN_01;
+		Hive.open(map, () => PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.FRUIT, 1), "ALIEN_05", "FRUIT_04");
+
+		Game.drag(Game.screenPos(GameSystem.InGamePanel.m_fruitButton.transform.position), Hive.at(2, 3));
+		Game.tap(((PopUpConfirmation)Hive.pop(GlobalDefination.PopType.POP_CONFIRMATION)).m_btnYes.gameObject);
+		Hive.settle();
+
+		Assert.Equal(T.ALIEN_02, Hive.tile(2, 3));
+		Assert.Equal(T.ALIEN_05, Hive.tile(1, 3));
+		Assert.Equal(T.ALIEN_01, Hive.tile(2, 4));
 	}
 
 	[Fact]

@@ -39,7 +39,7 @@ public class StringsTests
 		TextMesh textMesh = go.AddComponent<TextMesh>();
 		go.AddComponent<MeshRenderer>();
 		LocalizeFont localizeFont = go.AddComponent<LocalizeFont>();
-		localizeFont.m_fontProperties = new List<LocalizeFont.FontProperties> { new LocalizeFont.FontProperties { m_language = LocalizationSystem.Languages.ENGLISH, m_fontSize = 30 } };
+		localizeFont.m_fontProperties = new List<LocalizeFont.FontProperties> { new LocalizeFont.FontProperties { m_language = LocalizationSystem.Languages.ENGLISH, m_fontSize = 30, m_yOffset = 5f } };
 		int calls = 0;
 		GlobalDefination.onVoidFunction counter = () => calls++;
 		FontSystem.getInstance().registerCallback(counter);
@@ -57,6 +57,7 @@ public class StringsTests
 		Assert.Equal("OK", StringTable.getString(49));
 		Assert.Equal(1, calls);
 		Assert.Equal(30, textMesh.fontSize);
+		Assert.Equal(5f, go.transform.localPosition.y);	// the offset is applied once, however often the language changes
 		Assert.Equal("ENGLISH", PlayerPrefs.GetString("hLang"));
 		Object.DestroyImmediate(go);
 	}

@@ -183,6 +183,32 @@ public class SystemsTests
 		Assert.NotNull(Object.FindObjectOfType(typeof(MainMenu)));
 	}
 
+	// A scene's script that asks for the audio manager in its Awake, before the manager's own Awake has run.
+	class AsksForTheAudioOnAwake : MonoBehaviour
+	{
+		void Awake() { MonoSingleton<AudioManager>.Instance.ToString(); }
+	}
+
+	[Fact]
+	public void aSingletonAskedForBeforeItsAwakeStaysAndReadiesItself()
+	{
+		GameObject scene = new GameObject("scene");
+		scene.SetActive(false);
+		GameObject asker = new GameObject("asker");
+		asker.transform.parent = scene.transform;
+		asker.AddComponent<AsksForTheAudioOnAwake>();
+		GameObject audio = new GameObject("AudioManager");
+		audio.transform.parent = scene.transform;
+		AudioManager manager = audio.AddComponent<AudioManager>();
+
+		scene.SetActive(true);
+
+		EngineLoop.Tick();
+		Assert.Same(manager, MonoSingleton<AudioManager>.Instance);
+		Assert.NotNull(GameObject.Find("AudioManager"));
+		Assert.True(manager.m_sfxOnOff);	// its init ran
+	}
+
 	// The native dialog: a cloud copy with more hive games replaces this phone's data; the dialog's OK
 	// refreshes the main menu's buttons.
 	[Fact]
