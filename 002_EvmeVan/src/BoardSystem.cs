@@ -375,13 +375,13 @@ public class BoardSystem : BaseBoardSystem
 								//
 								// Sometime the bug still move.
 								//
-								if ((m_tileData[j, i].bugPartner == GlobalDefination.Direction.LEFT
+								if ((lastBugPartner == GlobalDefination.Direction.LEFT
 									&& newBugType == TileScript.CELL_TYPE.BUG_DAY_LEFT)
-								|| (m_tileData[j, i].bugPartner == GlobalDefination.Direction.RIGHT
+								|| (lastBugPartner == GlobalDefination.Direction.RIGHT
 									&& newBugType == TileScript.CELL_TYPE.BUG_DAY_RIGHT)
-								|| (m_tileData[j, i].bugPartner == GlobalDefination.Direction.UP
+								|| (lastBugPartner == GlobalDefination.Direction.UP
 									&& newBugType == TileScript.CELL_TYPE.BUG_DAY_UP)
-								|| (m_tileData[j, i].bugPartner == GlobalDefination.Direction.DOWN
+								|| (lastBugPartner == GlobalDefination.Direction.DOWN
 									&& newBugType == TileScript.CELL_TYPE.BUG_DAY_DOWN))
 								{
 									newBugType = TileScript.CELL_TYPE.BUG_DAY_IDLE;

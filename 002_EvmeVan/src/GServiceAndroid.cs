@@ -158,7 +158,7 @@ public class GServiceAndroid : GServiceBase
 												else
 												{
 													if(GServiceSetting.isLogging) 
-														Debug.Log( "error happens : " + status.ToString() );
+														Debug.Log( "error happens : " + readStatus.ToString() );
 													returnReadData(readStatus, null);
 												}
 											});

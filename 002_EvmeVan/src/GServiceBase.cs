@@ -296,6 +296,8 @@ public class GServiceBase  {
 	{
 		resetLogin();
 		onLoginResult(false);
+		if(_callback != null)
+			_callback(GSCode.SUCCESS);
 	}
   
 	protected void resetLogin()

@@ -303,7 +303,7 @@ public class PlayerHighScore
 		int num = b.score - a.score;
 		if (num == 0)
 		{
-			return (int)(b.totalTime - a.totalTime);
+			return b.totalTime.CompareTo(a.totalTime);
 		}
 		return num;
 	}

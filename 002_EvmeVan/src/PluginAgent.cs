@@ -42,21 +42,21 @@ public class PluginAgent : MonoBehaviour
 	// a message with one button; _onOk may be null
 	public void callDialogBox(string _title, string _msg, string _okLabel, GlobalDefination.onVoidFunction _onOk, bool _cancelable)
 	{
-		Common.ShowMessageDialog(_title, _msg, _okLabel, () => m_answers.Add(() =>
+		Common.ShowMessageDialog(_title, _msg, _okLabel, () => { lock (m_answers) m_answers.Add(() =>
 		{
 			if (_onOk != null)
 				_onOk();
-		}));
+		}); });
 	}
 
 	// a question with two buttons: _callback(true) for the first
 	public void callDialogBox(string _title, string _msg, string _yesLabel, string _noLabel, GlobalDefination.onBoolFunction _callback, bool _cancelable)
 	{
-		Common.ShowOptionDialog(_title, _msg, _yesLabel, _noLabel, (bool _yes) => m_answers.Add(() =>
+		Common.ShowOptionDialog(_title, _msg, _yesLabel, _noLabel, (bool _yes) => { lock (m_answers) m_answers.Add(() =>
 		{
 			if (_callback != null)
 				_callback(_yes);
-		}));
+		}); });
 	}
 
 	void Update()
@@ -64,8 +64,12 @@ public class PluginAgent : MonoBehaviour
 		if (m_answers.Count == 0)
 			return;
 
-		Action[] answers = m_answers.ToArray();
-		m_answers.Clear();
+		Action[] answers;
+		lock (m_answers)
+		{
+			answers = m_answers.ToArray();
+			m_answers.Clear();
+		}
 		for (int i = 0; i < answers.Length; i++)
 		{
 			answers[i]();

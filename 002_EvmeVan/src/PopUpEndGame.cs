@@ -204,6 +204,7 @@ public class PopUpEndGame : PopUpBase
 			m_goldTween.setFloatingText(string.Format("+{0}%", m_extraGoldPercent * 100f));
 			m_goldTween.startAnimate();
 			yield return new WaitForSeconds(0.3f);
+			updateGoldBoosterDisplay();
 			updateTotalReward();
 			yield return new WaitForSeconds(0.5f);
 		}
@@ -278,6 +279,7 @@ public class PopUpEndGame : PopUpBase
 		{
 			LuckyPackEntry[] randomLuckyPacks = ShopSystem.getInstance().getRandomLuckyPacks(1);
 			PlayerSystem.getInstance().getInventory().addItemAmount(randomLuckyPacks[0].m_itemId, randomLuckyPacks[0].m_itemAmount);
+			m_extraPowerUpReward.gameObject.SetActive(true);
 			m_extraPowerUpReward.setSprite(PlayerSystem.getInstance().getInventory().getItemTexName(randomLuckyPacks[0].m_itemId));
 		}
 		else

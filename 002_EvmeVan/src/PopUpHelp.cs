@@ -30,7 +30,7 @@ public class PopUpHelp : PopUpBase
 
 		m_popBgSize = m_helpPage.GetComponent<BoxCollider>().size;
 
-		if( ( GameSystem.CurrentScene == GlobalDefination.Scene.FASTPACE_MODE || GameSystem.CurrentScene == GlobalDefination.Scene.FASTPACE_SELECTION ) && m_pageSelection == 0 )
+		if( ( GameSystem.CurrentScene == GlobalDefination.Scene.FASTPACE_MODE || GameSystem.CurrentScene == GlobalDefination.Scene.FASTPACE_SELECTION ) )
 			m_pageSelection = FASTPACE_DEFAULT_PAGE;
 		else
 			m_pageSelection = 0;
@@ -148,15 +148,17 @@ public class PopUpHelp : PopUpBase
 		if( m_pageSelection == 0 )
 		{
 			m_prevButton.gameObject.SetActive(false);
+			m_nextButton.gameObject.SetActive(m_canFlipPage);
 		}
 		else if( m_pageSelection == m_helpPageList.Count - 1 )
 		{
+			m_prevButton.gameObject.SetActive(m_canFlipPage);
 			m_nextButton.gameObject.SetActive(false);
 		}
 		else
 		{
-			m_prevButton.gameObject.SetActive(true);
-			m_nextButton.gameObject.SetActive(true);
+			m_prevButton.gameObject.SetActive(m_canFlipPage);
+			m_nextButton.gameObject.SetActive(m_canFlipPage);
 		}
 		m_pageText.text = (m_pageSelection + 1).ToString() + "/" + m_helpPageList.Count;
 		m_helpPage.setAvailable(true);

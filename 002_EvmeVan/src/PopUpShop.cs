@@ -193,7 +193,6 @@ public class PopUpShop : PopUpBase
 		PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.FP_EXENTRY, 1);
 		PlayerSystem.getInstance().getInventory().Save();
 		GAAgent.Instance.sendEvent("Extra", "FreeSpark", "VideoAds", 1L);
-		MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.ITEMS_PURCHASED);
 		GameSystem.getInstance().m_popInPop.setTheContents(ItemID.FP_EXENTRY, 1);
 		GameSystem.getInstance().m_popInPop.startAnimate();
 		onFinishPurchase();

@@ -6,11 +6,24 @@ public class PopUpTutorialBigPrompt : PopUpTutorialSmallPrompt
 
 	public SpriteRenderer m_tutorialPic;
 
+	protected Vector3 m_tutorialPicOriPos;
+
+	protected Vector3 m_titleOriPos;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		m_tutorialPicOriPos = m_tutorialPic.transform.localPosition;
+		m_titleOriPos = m_titleObj.transform.localPosition;
+	}
+
 	public override void readyThePop()
 	{
 		base.readyThePop();
 		m_tutorialPic.gameObject.SetActive(false);
 		m_titleObj.SetActive(true);
+		m_tutorialPic.transform.localPosition = m_tutorialPicOriPos;
+		m_titleObj.transform.localPosition = m_titleOriPos;
 	}
 
 	public void setTutorialPic(Sprite _sprite)

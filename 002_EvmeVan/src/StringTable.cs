@@ -57,7 +57,7 @@ public class StringTable
 		{
 			strLine = sr.ReadLine();
 			if(strLine != null && strLine != string.Empty)
-				m_Strings.Add(strLine.Replace("\\n", "\n"));
+				m_Strings.Add(strLine.Replace("\\n", "\n").Trim());
 			else
 				break;
 		}

@@ -230,6 +230,7 @@ public class TutorialSystem : MonoBehaviour
 		switch (m_step)
 		{
 			case STEP_MOVE:
+				clearMarkers();
 				m_board.turnAllTilesCollider(false);
 				m_step = STEP_FRUIT;
 				showPrompt(STR_FRUIT, setupFruitStep);

@@ -28,7 +28,7 @@ public class achievementEntry
 		m_keenProgression = _keenProgression;
 		
 		// set event details
-		string[] eventDetails = _eventsStr.Split(',');
+		string[] eventDetails = _eventsStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		
 		for(int i = 0; i < eventDetails.Length; i++)
 		{

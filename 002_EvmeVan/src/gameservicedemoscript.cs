@@ -253,7 +253,7 @@ public class gameservicedemoscript : MonoBehaviour
 		setMessage(m_message);
 		
 		m_isLogin = _success == GSCode.SUCCESS ? false : true;
-		if(m_isLogin)
+		if(!m_isLogin)
 		{
 			m_uiLogin.text = "Login";
 		}
@@ -286,8 +286,8 @@ public class gameservicedemoscript : MonoBehaviour
 		if(_result == GSCode.SUCCESS)
 		{
 			m_message += ", data: " + _data;
+			m_uiSaveData.text = _data;
 		}	
-		m_uiSaveData.text = _data;
 		Debug.Log(m_message);
 		setMessage(m_message);	
 	}
