@@ -33,9 +33,7 @@ namespace PelroLia.MetroAdDuplex
 	{
 		public static String ToSizeString(this AdDuplexSize size)
 		{
-			var result = size.ToString();
-
-			return result.Replace("Size_", "");
+			return size.ToString().Replace("Size_", "");
 		}
 	}
 
