@@ -67,13 +67,13 @@ public class BoardSystem : BaseBoardSystem
 	private void generateStatusTileObjects()
 	{
 		m_highlights = new GameObject[2];
-		m_highlights[0] = (GameObject)Instantiate(m_tileInstancePrefab);
+		m_highlights[0] = Instantiate(m_tileInstancePrefab);
 		m_highlights[0].SetActive(false);
 		m_highlights[0].name = "highlight_tile_0";
 		m_highlights[0].transform.parent = this.gameObject.transform;
 		Destroy(m_highlights[0].GetComponent<Collider>());
 
-		m_highlights[1] = (GameObject)Instantiate(m_tileInstancePrefab);
+		m_highlights[1] = Instantiate(m_tileInstancePrefab);
 		m_highlights[1].SetActive(false);
 		m_highlights[1].name = "highlight_tile_1";
 		m_highlights[1].transform.parent = this.gameObject.transform;
@@ -117,7 +117,7 @@ public class BoardSystem : BaseBoardSystem
 		{
 			for (int j = 0; j < GlobalDefination.BOARD_SIZE; ++j)
 			{
-				m_tileData[j, i].type = (TileScript.CELL_TYPE)tileSaveData[(i * 6) + j];
+				m_tileData[j, i].type = tileSaveData[i * GlobalDefination.BOARD_SIZE + j];
 				if (m_tileData[j, i].type == TileScript.CELL_TYPE.BLANK_SLOT)
 				{
 					m_lastBlankPos = m_tileData[j, i].objOriLoc;
@@ -1262,7 +1262,7 @@ public class BoardSystem : BaseBoardSystem
 		PlayerSystem.getInstance().getGameData().addPowerItemUseCount(1);
 		if (PlayerSystem.getInstance().getSetting().isGoldBoosterOn())
 		{
-			m_goldCount += (int)((float)m_goldCount * 0.5f);
+			m_goldCount += (int)(m_goldCount * 0.5f);
 		}
 
 		if (PlayerSystem.getInstance().getGameData().isHiveBoostsEnable(HiveBoostId.Supreme_11))
