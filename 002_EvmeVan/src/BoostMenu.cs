@@ -115,8 +115,7 @@ public class BoostMenu : BeginGame
 			{
 				num = 2500;
 			}
-			bool flag = PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, num);
-			if (!flag)
+			if (!PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, num))
 			{
 				PopUpShop popUpShop = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_SHOP_NOT_ENOUGH_GOLD, GlobalDefination.PopInsertType.QUEUE) as PopUpShop;
 				popUpShop.setShopTabType(GlobalDefination.ShopTabType.GOLD);
@@ -129,12 +128,12 @@ public class BoostMenu : BeginGame
 			{
 				SlotAnimationInfo[] animation = null;
 				int speed = 0;
-				bool flag2 = false;
+				bool anySlotSpun = false;
 				for (int i = 0; i < this.m_slots.Length; i++)
 				{
 					if (!this.m_slots[i].m_isLocked && !this.m_slots[i].m_funcLock)
 					{
-						flag2 = true;
+						anySlotSpun = true;
 						HiveBoostId prevBoost = this.m_selectedIds[i];
 						bool effectIncrease = i == 0 && PlayerSystem.getInstance().getMetaData().getAchievementCounter(GlobalDefination.AchievementType.ALIEN_SPECIES, string.Empty) > 0 && !PlayerSystem.getInstance().getSetting().isHiveBoostRolled;
 						if (effectIncrease)
@@ -149,13 +148,13 @@ public class BoostMenu : BeginGame
 							BoostSystem.Instance.returnSlot(prevBoost);
 						}
 						this.m_slots[i].startSpin(animation, speed);
-						this.m_slots[i].Invoke("stopSpin", 1.2f + (float)i * 0.11f);
+						this.m_slots[i].Invoke("stopSpin", 1.2f + i * 0.11f);
 						this.m_texSlots[i].m_filter.mesh.uv = TileSpriteSheet.Instance.getBoostByName("NONE_s").getUVsByIndex(0);
 						this.m_txtSlotNames[i].text = string.Empty;
 						this.m_txtSlotDescs[i].text = StringTable.getString(247);
 					}
 				}
-				if (flag2)
+				if (anySlotSpun)
 				{
 					PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, -num);
 					PlayerSystem.getInstance().saveAfterShop();
@@ -213,7 +212,7 @@ public class BoostMenu : BeginGame
 						BoostSystem.Instance.returnSlot(prevBoost);
 					}
 					this.m_slots[i].startSpin(animation, speed);
-					this.m_slots[i].Invoke("stopSpin", 1.2f + (float)i * 0.11f);
+					this.m_slots[i].Invoke("stopSpin", 1.2f + i * 0.11f);
 					this.m_texSlots[i].m_filter.mesh.uv = TileSpriteSheet.Instance.getBoostByName("NONE_s").getUVsByIndex(0);
 					this.m_txtSlotNames[i].text = string.Empty;
 					this.m_txtSlotDescs[i].text = StringTable.getString(247);
