@@ -758,7 +758,7 @@ public class BoostSystem
 			{
 				HiveBoostStruct newVal = m_hiveBoosts[i];
 				newVal.m_level = PlayerSystem.getInstance().getMetaData().getMaxAlienByType(m_hiveBoosts[i].m_sType).m_counter;
-				if (newVal.m_level > 9) newVal.m_level = 9;
+				if (newVal.m_level > MAX_LEVEL) newVal.m_level = MAX_LEVEL;
 				m_hiveBoosts[i] = newVal;
 
 				if (m_hiveBoosts[i].m_level > 0)
@@ -884,7 +884,7 @@ public class BoostSystem
 		{
 			HiveBoostStruct pers = m_hiveBoosts[index];
 			pers.m_level++;
-			if (pers.m_level > 9) pers.m_level = 9;
+			if (pers.m_level > MAX_LEVEL) pers.m_level = MAX_LEVEL;
 			m_hiveBoosts[index] = pers;
 		}
 	}
@@ -942,7 +942,7 @@ public class BoostSystem
         {
             if (m_hiveBoosts[index].m_isBoostBelongSupreme)
             {
-                if (m_hiveBoosts[index].m_level == 9)
+                if (m_hiveBoosts[index].m_level == MAX_LEVEL)
                 {
                     return StringTable.getString(242);
                 }
