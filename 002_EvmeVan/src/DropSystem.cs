@@ -355,8 +355,8 @@ public class DropSystem : MonoBehaviour {
 		}
 		
 		
-		int id = 0;
-		int longestLength = getLongestLength(m_dropList, out id);
+		int totalCount = 0;
+		int longestLength = getLongestLength(m_dropList, out totalCount);
 		
 		List<int> m_remainIDList = new List<int>();
 		List<List<string>> m_sortingDrop = new List<List<string>>();
@@ -367,7 +367,7 @@ public class DropSystem : MonoBehaviour {
 			m_sortingDrop.Add(new List<string>());
 		}
 		
-		if (longestLength > (id / 2))
+		if (longestLength > (totalCount / 2))
 		{
 			Debug.LogError("There must be at least 1 pair are the same!");
 		}else{
@@ -422,8 +422,8 @@ public class DropSystem : MonoBehaviour {
 		List<DropElementType> m_dropList = new List<DropElementType>();
 		m_dropList.AddRange(m_fastPaceStoneDrops.ToArray());
 		
-		int id = 0;
-		int longestLength = getLongestLength(m_dropList, out id);
+		int totalCount = 0;
+		int longestLength = getLongestLength(m_dropList, out totalCount);
 		List<int> m_remainIDList = new List<int>();
 		List<List<string>> m_sortingDrop = new List<List<string>>();
 		
@@ -433,7 +433,7 @@ public class DropSystem : MonoBehaviour {
 			m_sortingDrop.Add(new List<string>());
 		}
 		
-		if (longestLength > (id / 2))
+		if (longestLength > (totalCount / 2))
 		{
 			Debug.LogError("There must be at least 1 pair are the same!");
 		}else{
