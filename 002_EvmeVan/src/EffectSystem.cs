@@ -43,7 +43,7 @@ public class EffectSystem : MonoBehaviour {
 		if (m_instance == null)
 		{
             GameObject objPrefab = Resources.Load("Prefab/EffectSystem") as GameObject;
-            GameObject obj = GameObject.Instantiate(objPrefab) as GameObject;
+            GameObject obj = GameObject.Instantiate(objPrefab);
 			obj.name = "EffectSystem";
 			DontDestroyOnLoad(obj);
 
