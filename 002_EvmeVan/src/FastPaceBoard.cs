@@ -20,7 +20,7 @@ public class FastPaceBoard : BaseBoardSystem
     protected Pos                   m_indicatorStartPos;
 
     protected float                 m_autoMoveDistance;
-    protected int                   m_multiplier;
+    protected int                   m_autoMoveDirection;
     protected Vector3               m_indicatorEndPos;
     protected Vector3               m_autoMoveDiff;
 
@@ -28,7 +28,7 @@ public class FastPaceBoard : BaseBoardSystem
     #region Indicator behaviour
     private void generateIndicatorObject()
     {
-        m_tileIndicator = (GameObject)Instantiate(m_tileInstancePrefab);
+        m_tileIndicator = Instantiate(m_tileInstancePrefab);
         m_tileIndicator.SetActive(false);
         m_tileIndicator.name = "tile_Indicator";
         m_tileIndicator.transform.parent = this.gameObject.transform;
@@ -220,7 +220,7 @@ public class FastPaceBoard : BaseBoardSystem
 
                         m_autoMoveDistance = Mathf.Abs(clickPos.y - m_indicatorStartPos.y) * 46.0f;
                         //if it is negative
-                        m_multiplier = (m_indicatorStartPos.y - clickPos.y) / Mathf.Abs(m_indicatorStartPos.y - clickPos.y);
+                        m_autoMoveDirection = (m_indicatorStartPos.y - clickPos.y) / Mathf.Abs(m_indicatorStartPos.y - clickPos.y);
                         m_autoMoveDiff = new Vector3();
 
                         m_clonedTile = (GameObject)Instantiate(m_tileInstancePrefab, Util.getTilePosAt(m_startClickedTile.x, 0, m_tileDepth - 1.0f), new Quaternion(0, 0, 0, 0));
@@ -254,7 +254,7 @@ public class FastPaceBoard : BaseBoardSystem
 
                         m_autoMoveDistance = Mathf.Abs(clickPos.x - m_indicatorStartPos.x) * 46.0f;
                         //if it is negative
-                        m_multiplier = (clickPos.x - m_indicatorStartPos.x) / Mathf.Abs(clickPos.x - m_indicatorStartPos.x);
+                        m_autoMoveDirection = (clickPos.x - m_indicatorStartPos.x) / Mathf.Abs(clickPos.x - m_indicatorStartPos.x);
                         m_autoMoveDiff = new Vector3();
 
                         m_clonedTile = (GameObject)Instantiate(m_tileInstancePrefab, Util.getTilePosAt(0, m_startClickedTile.y, m_tileDepth - 1.0f), new Quaternion(0, 0, 0, 0));
@@ -446,11 +446,11 @@ public class FastPaceBoard : BaseBoardSystem
 
     private bool upgradeTile(int x, int y, bool _calculation = true)
     {
-        bool isUpgraded = false;
-        bool isRecycle = false;
+        bool isMaxUpgrade = false;
+        bool needSetup = false;
 
         int chainCount = m_tileData[x, y].combineChainCount;
-        TileScript.CELL_TYPE _newType = FastPaceBackEnd.getNextUpgradedTile(m_tileData[x, y].type, out isUpgraded, out isRecycle);
+        TileScript.CELL_TYPE _newType = FastPaceBackEnd.getNextUpgradedTile(m_tileData[x, y].type, out isMaxUpgrade, out needSetup);
         m_tileData[x, y].type = _newType;
 
         if (_calculation == true)
@@ -464,7 +464,7 @@ public class FastPaceBoard : BaseBoardSystem
             EffectSystem.addFastPaceGoldEffect(Util.getTilePosAt(x, y, 45.0f), m_uiPanel.m_earnedGoldEffectsPosition);
         }
 
-        if (isRecycle == true)
+        if (needSetup == true)
         {            
             m_tileData[x, y].script.setupTile(_newType, 0, TILE_TYPE.STILL);
             m_tileData[x, y].setCheck();
@@ -474,13 +474,13 @@ public class FastPaceBoard : BaseBoardSystem
             this.recycleTile(x, y);
         }
 
-        if (isUpgraded == true)
+        if (isMaxUpgrade == true)
         {
             m_maxUpgradeQueue.Add(new Pos(x, y));
             m_tileData[x, y].combineChainCount = chainCount;
         }
 
-        return isUpgraded;
+        return isMaxUpgrade;
     }
     
     protected override void triggerCombining()
@@ -980,7 +980,7 @@ public class FastPaceBoard : BaseBoardSystem
     }
     #endregion
 
-    #region end game part 4 : the core part
+    #region end game : the core part
 
     private IEnumerator calculateMultipliers()
     {
@@ -1141,11 +1141,11 @@ public class FastPaceBoard : BaseBoardSystem
       
         if (m_orientation == GlobalDefination.TileMoveOrientation.HORIZONTAL)
         {
-            m_autoMoveDiff.x += (diff * m_multiplier);
+            m_autoMoveDiff.x += (diff * m_autoMoveDirection);
         }
         else
         {
-            m_autoMoveDiff.y += (diff * m_multiplier);
+            m_autoMoveDiff.y += (diff * m_autoMoveDirection);
         }
 
         LogUtil.Log("m_autoMoveDiff : " + m_autoMoveDiff.x + ", " + m_autoMoveDiff.y);
