@@ -191,7 +191,7 @@ public class FastPaceSelection : BeginGame {
 				if(FastPacePowerUps.isPowerLockedInSecondGame(m_powerItems[i].m_powerSelectionId)) {
 					m_powerItems[i].setButtonDisabled();
 
-					GameObject _lock = (GameObject)GameObject.Instantiate(m_powerLockedPrefab);
+					GameObject _lock = GameObject.Instantiate(m_powerLockedPrefab);
 					_lock.transform.parent = m_powerItems[i].gameObject.transform;
 					_lock.transform.localPosition = new Vector3(0, 0, -1);
 				}
@@ -199,7 +199,7 @@ public class FastPaceSelection : BeginGame {
 			else {
 				m_powerItems[i].setButtonDisabled();
 
-				GameObject _lock = (GameObject)GameObject.Instantiate(m_powerLockedPrefab);
+				GameObject _lock = GameObject.Instantiate(m_powerLockedPrefab);
 				_lock.transform.parent = m_powerItems[i].gameObject.transform;
 				_lock.transform.localPosition = new Vector3(0, 0, -1);
 			}
@@ -223,7 +223,7 @@ public class FastPaceSelection : BeginGame {
 				if(FastPacePowerUps.isPowerLockedInSecondGame(m_activePowerItems[i].m_powerSelectionId)) {
 					m_activePowerItems[i].setButtonDisabled();
 
-					GameObject _lock = (GameObject)GameObject.Instantiate(m_powerLockedPrefab);
+					GameObject _lock = GameObject.Instantiate(m_powerLockedPrefab);
 					_lock.transform.parent = m_activePowerItems[i].gameObject.transform;
 					_lock.transform.localPosition = new Vector3(0, 0, -1);
 				}
@@ -231,7 +231,7 @@ public class FastPaceSelection : BeginGame {
 			else {
 				m_activePowerItems[i].setButtonDisabled();
 
-				GameObject _lock = (GameObject)GameObject.Instantiate(m_powerLockedPrefab);
+				GameObject _lock = GameObject.Instantiate(m_powerLockedPrefab);
 				_lock.transform.parent = m_activePowerItems[i].gameObject.transform;
 				_lock.transform.localPosition = new Vector3(0, 0, -1);
 			}
@@ -443,8 +443,8 @@ public class FastPaceSelection : BeginGame {
 	}
 
 	private bool isActivePowerId(PowerSelection _id) {
-		if ((int)_id >= (int)PowerSelection.ActivePowerSelection01 &&
-			(int)_id <= (int)PowerSelection.ActivePowerSelection04) {
+		if (_id >= PowerSelection.ActivePowerSelection01 &&
+			_id <= PowerSelection.ActivePowerSelection04) {
 			return true;
 		}
 		return false;
@@ -545,13 +545,13 @@ public class FastPaceSelection : BeginGame {
 		}
 	}
 
-	protected int checkAvailableSlot(PowerSelection _id, out bool _exits) {
-		_exits = false;
+	protected int checkAvailableSlot(PowerSelection _id, out bool _exists) {
+		_exists = false;
 		int _firstSlotIndex = -1;
 
 		for (int i = 0; i < m_selectedPowerIds.Count; ++i) {
 			if(m_selectedPowerIds[i] == _id) {
-				_exits = true;
+				_exists = true;
 				break;
 			}
 			else if(m_selectedPowerIds[i] == PowerSelection.NONE && _firstSlotIndex == -1) {
@@ -559,7 +559,7 @@ public class FastPaceSelection : BeginGame {
 			}
 		}
 
-		if(_exits == false && _firstSlotIndex != -1) {
+		if(_exists == false && _firstSlotIndex != -1) {
 			return _firstSlotIndex;
 		}
 
