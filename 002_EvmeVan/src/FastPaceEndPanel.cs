@@ -100,7 +100,7 @@ public class FastPaceEndPanel : MonoBehaviour
 		if(FastPaceBackEnd.m_adsCount <= 0)
 		{
 			GameSystem.startAdvertisementInterstitialPeriod(true);
-			FastPaceBackEnd.m_adsCount = 3;
+			FastPaceBackEnd.m_adsCount = FastPaceBackEnd.ADS_GAME_COUNT;
 		}
 		
 		FastPaceBackEnd.Instance.selfDestroy();
@@ -119,7 +119,7 @@ public class FastPaceEndPanel : MonoBehaviour
 		if(FastPaceBackEnd.m_adsCount <= 0)
 		{
 			GameSystem.startAdvertisementInterstitialPeriod(true);
-			FastPaceBackEnd.m_adsCount = 3;
+			FastPaceBackEnd.m_adsCount = FastPaceBackEnd.ADS_GAME_COUNT;
 		}
 
 		GameSystem.changeScene(GlobalDefination.Scene.FASTPACE_SELECTION, 0.6f, 0.6f);
