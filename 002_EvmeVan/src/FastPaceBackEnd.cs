@@ -40,7 +40,7 @@ public class FastPaceBackEnd : MonoBehaviour {
 
     protected static int m_fpGameCount = 0;
 
-    //Rev 11 => ads for every n-th game
+    //ads for every n-th game
     public static int m_adsCount = 0;
 
     public static FastPaceBackEnd Instance {
@@ -224,8 +224,8 @@ public class FastPaceBackEnd : MonoBehaviour {
             float time = m_maxTimer - m_timer;
 
             return string.Format ("{0:00}:{1:00}", 
-                Mathf.Floor(time / DEFAULT_GAME_TIME), 
-                Mathf.Floor (time % DEFAULT_GAME_TIME));
+                Mathf.Floor(time / 60), 
+                Mathf.Floor (time % 60));
         }
     }
     public string StrSupremeTimer {
@@ -254,7 +254,7 @@ public class FastPaceBackEnd : MonoBehaviour {
 
     public float PercentLevel {
         get {
-            return (float)m_exp / (float)m_nextLevelExp;
+            return (float)m_exp / m_nextLevelExp;
         }
     }
 
@@ -267,8 +267,8 @@ public class FastPaceBackEnd : MonoBehaviour {
     public string StrTotalPlayTime {
         get {
             return string.Format ("{0:00}:{1:00}", 
-                Mathf.Floor(m_totalPlayTimer / DEFAULT_GAME_TIME), 
-                Mathf.Floor (m_totalPlayTimer % DEFAULT_GAME_TIME));
+                Mathf.Floor(m_totalPlayTimer / 60), 
+                Mathf.Floor (m_totalPlayTimer % 60));
         }
     }
 
@@ -693,10 +693,10 @@ public class FastPaceBackEnd : MonoBehaviour {
             scoreRank * 10000,
             (scoreRank + 1) * 10000), 1L);
 
-        scoreRank = (int)m_totalPlayTimer / ENDGAME_MULTIPLIER_GOLD_RATE;
+        scoreRank = (int)m_totalPlayTimer / 10;
         GAAgent.Instance.sendEvent ("BlitzMode_EndGame", "PlayTime(sec)", string.Format ("{0}-{1}", 
-            scoreRank * ENDGAME_MULTIPLIER_GOLD_RATE, 
-            (scoreRank + 1) * ENDGAME_MULTIPLIER_GOLD_RATE), 1L);
+            scoreRank * 10, 
+            (scoreRank + 1) * 10), 1L);
 
         scoreRank = m_earnedGold / 100;
         GAAgent.Instance.sendEvent ("BlitzMode_EndGame", "Gold", string.Format ("{0}-{1}", 
@@ -719,10 +719,10 @@ public class FastPaceBackEnd : MonoBehaviour {
                 scoreRank * 10000,
                 (scoreRank + 1) * 10000), 1L);
 
-            scoreRank = (int)m_totalPlayTimerX / ENDGAME_MULTIPLIER_GOLD_RATE;
+            scoreRank = (int)m_totalPlayTimerX / 10;
             GAAgent.Instance.sendEvent ("BlitzMode_2ndChance_Stat", "Extra_PlayTime(sec)", string.Format ("{0}-{1}", 
-                scoreRank * ENDGAME_MULTIPLIER_GOLD_RATE, 
-                (scoreRank + 1) * ENDGAME_MULTIPLIER_GOLD_RATE), 1L);
+                scoreRank * 10, 
+                (scoreRank + 1) * 10), 1L);
 
             scoreRank = m_earnedGoldX / 100;
             GAAgent.Instance.sendEvent ("BlitzMode_2ndChance_Stat", "Extra_Gold", string.Format ("{0}-{1}", 
