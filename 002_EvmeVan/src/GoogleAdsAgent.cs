@@ -310,12 +310,12 @@ public class GoogleAdsAgent : MonoBehaviour
 
 	private InterstitialAd CreateInterstitials( string _id )
 	{
-		InterstitialAd m_interstitial = new InterstitialAd (_id);
-		m_interstitial.OnAdClosed += onInterstitialsClosed;
+		InterstitialAd interstitial = new InterstitialAd (_id);
+		interstitial.OnAdClosed += onInterstitialsClosed;
 		// Load the interstitial with the request.
-		m_interstitial.LoadAd(new AdRequest.Builder().Build());
+		interstitial.LoadAd(new AdRequest.Builder().Build());
 
-		return m_interstitial;
+		return interstitial;
 	}
 
 
