@@ -237,7 +237,7 @@ public class GServiceAndroid : GServiceBase
                                                             if (status == SavedGameRequestStatus.Success) 
                                                             {
                                                                 TimeSpan _tempTimeSpan = game.TotalTimePlayed;
-                                                                _tempTimeSpan = _tempTimeSpan.Add(TimeSpan.FromSeconds((double)Time.time)); 		
+                                                                _tempTimeSpan = _tempTimeSpan.Add(TimeSpan.FromSeconds(Time.time)); 		
                                                                 SaveGame(game, _saveData, _tempTimeSpan);
                                                                 _saveData = null;
                                                             } 
