@@ -214,8 +214,7 @@ public class MainMenu : MonoBehaviour
 	{
 		if (PlayerPrefs.HasKey("hFairy"))
 		{
-			long temp = long.Parse(PlayerPrefs.GetString("hFairy"));
-			DateTime wantedTime = new DateTime(temp);
+			DateTime wantedTime = new DateTime(long.Parse(PlayerPrefs.GetString("hFairy")));
 			if (DateTime.UtcNow < wantedTime)
 				return false;
 			else
@@ -227,8 +226,8 @@ public class MainMenu : MonoBehaviour
 	
 	private void setNewFairyTime()
 	{
-		DateTime inn = DateTime.UtcNow.AddSeconds(600);
-		PlayerPrefs.SetString("hFairy", inn.Ticks.ToString());
+		DateTime nextFairyTime = DateTime.UtcNow.AddSeconds(600);
+		PlayerPrefs.SetString("hFairy", nextFairyTime.Ticks.ToString());
 	}
 	
 	private void onClickedFairyButton()
