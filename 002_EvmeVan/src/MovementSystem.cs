@@ -61,7 +61,7 @@ public struct MoveData{
 		get {return m_playSound;}
 	}
 	
-	public float distanceWithTargetSqrRoot()
+	public float sqrDistanceToTarget()
 	{
 		return Vector3.SqrMagnitude(m_targetLocation - m_moveObject.transform.position);
 	}
@@ -191,7 +191,7 @@ public class MovementSystem : MonoBehaviour {
 	void onDropUpdate(int _index)
 	{
 		MoveData m = m_moveData[_index];
-		if (!m.playSound && m.distanceWithTargetSqrRoot() <= 121f)
+		if (!m.playSound && m.sqrDistanceToTarget() <= 121f)
 		{
 			MonoSingleton<AudioManager>.Instance.PlaySoundEffect(m.m_soundType);
 			m.setSoundPlayed();
