@@ -58,9 +58,9 @@ public class FloatingObjects : MonoBehaviour {
 			gameObject.SetActive(true);
 		}
 
-		Vector3 _var = gameObject.transform.position + new Vector3 (0, 60, 0); 
+		Vector3 _endPos = gameObject.transform.position + new Vector3 (0, 60, 0); 
 		HOTween.To (this.transform, 2, new TweenParms ()
-		           .Prop ("position", _var)
+		           .Prop ("position", _endPos)
 		           .OnComplete(onMoveComplete)
 		           .Ease (EaseType.Linear));
 		
