@@ -89,61 +89,61 @@ public class PlayerHighScore
 		bool result;
 		try
 		{
-			string[] array = _input.Split(new char[]
+			string[] sections = _input.Split(new char[]
 			{
 				';'
 			});
-			if (array[0] != string.Empty)
+			if (sections[0] != string.Empty)
 			{
-				string[] array2 = array[0].Split(new char[]
+				string[] entries = sections[0].Split(new char[]
 				{
 					','
 				});
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < entries.Length; i++)
 				{
 					try
 					{
-						string[] array3 = array2[i].Split(new char[]
+						string[] fields = entries[i].Split(new char[]
 						{
 							':'
 						});
 						PlayerHighScore.highScoreEntry highScoreEntry = default(PlayerHighScore.highScoreEntry);
-						highScoreEntry.time = long.Parse(array3[0]);
-						highScoreEntry.score = int.Parse(array3[1]);
+						highScoreEntry.time = long.Parse(fields[0]);
+						highScoreEntry.score = int.Parse(fields[1]);
 						this.m_highScores.Add(highScoreEntry);
 					}
 					catch
 					{
-						Debug.LogError("Hive Mode HighScores Entry Corrupted, remove this: " + array2[i]);
+						Debug.LogError("Hive Mode HighScores Entry Corrupted, remove this: " + entries[i]);
 					}
 				}
 			}
-			if (array[1] != string.Empty)
+			if (sections[1] != string.Empty)
 			{
-				string[] array2 = array[1].Split(new char[]
+				string[] entries = sections[1].Split(new char[]
 				{
 					','
 				});
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < entries.Length; i++)
 				{
 					try
 					{
-						string[] array3 = array2[i].Split(new char[]
+						string[] fields = entries[i].Split(new char[]
 						{
 							':'
 						});
 						PlayerHighScore.fpHighScoreEntry fpHighScoreEntry = default(PlayerHighScore.fpHighScoreEntry);
-						fpHighScoreEntry.score = int.Parse(array3[0]);
-						fpHighScoreEntry.totalTime = float.Parse(array3[1], CultureInfo.InvariantCulture);
-						fpHighScoreEntry.activeId = (PowerSelection)Enum.Parse(typeof(PowerSelection), array3[2]);
+						fpHighScoreEntry.score = int.Parse(fields[0]);
+						fpHighScoreEntry.totalTime = float.Parse(fields[1], CultureInfo.InvariantCulture);
+						fpHighScoreEntry.activeId = (PowerSelection)Enum.Parse(typeof(PowerSelection), fields[2]);
 						fpHighScoreEntry.passiveIds = new PowerSelection[3];
-						fpHighScoreEntry.passiveIds[0] = (PowerSelection)Enum.Parse(typeof(PowerSelection), array3[3]);
-						fpHighScoreEntry.passiveIds[1] = (PowerSelection)Enum.Parse(typeof(PowerSelection), array3[4]);
-						fpHighScoreEntry.passiveIds[2] = (PowerSelection)Enum.Parse(typeof(PowerSelection), array3[5]);
+						fpHighScoreEntry.passiveIds[0] = (PowerSelection)Enum.Parse(typeof(PowerSelection), fields[3]);
+						fpHighScoreEntry.passiveIds[1] = (PowerSelection)Enum.Parse(typeof(PowerSelection), fields[4]);
+						fpHighScoreEntry.passiveIds[2] = (PowerSelection)Enum.Parse(typeof(PowerSelection), fields[5]);
 						this.m_fpHighScores.Add(fpHighScoreEntry);
-						if ((float)fpHighScoreEntry.score > this.m_fpBestScore)
+						if (fpHighScoreEntry.score > this.m_fpBestScore)
 						{
-							this.m_fpBestScore = (float)fpHighScoreEntry.score;
+							this.m_fpBestScore = fpHighScoreEntry.score;
 						}
 						if (fpHighScoreEntry.totalTime > this.m_fpBestTime)
 						{
@@ -152,7 +152,7 @@ public class PlayerHighScore
 					}
 					catch
 					{
-						Debug.LogError("BlitzMode Entry Corrupted, remove this: " + array2[i]);
+						Debug.LogError("BlitzMode Entry Corrupted, remove this: " + entries[i]);
 					}
 				}
 			}
@@ -270,10 +270,10 @@ public class PlayerHighScore
 		{
 			return;
 		}
-		if ((float)_score > this.m_fpBestScore)
+		if (_score > this.m_fpBestScore)
 		{
 			_isNewHighScore = true;
-			this.m_fpBestScore = (float)_score;
+			this.m_fpBestScore = _score;
 		}
 		if (_totalTime > this.m_fpBestTime)
 		{
@@ -339,19 +339,19 @@ public class PlayerHighScore
 		{
 			if (_input != string.Empty)
 			{
-				string[] array = _input.Split(new char[]
+				string[] entries = _input.Split(new char[]
 				{
 					','
 				});
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < entries.Length; i++)
 				{
-					string[] array2 = array[i].Split(new char[]
+					string[] fields = entries[i].Split(new char[]
 					{
 						':'
 					});
 					PlayerHighScore.highScoreEntry highScoreEntry = default(PlayerHighScore.highScoreEntry);
-					highScoreEntry.time = long.Parse(array2[0]);
-					highScoreEntry.score = int.Parse(array2[1]);
+					highScoreEntry.time = long.Parse(fields[0]);
+					highScoreEntry.score = int.Parse(fields[1]);
 					this.m_highScores.Add(highScoreEntry);
 				}
 			}
