@@ -19,7 +19,7 @@ public class PlayerInventory
 		initInventoryData();
 		
 		// load Inventory Data
-		string inventoryString = PlayerSaveSystem.getInstance().getStringData(PlayerSystem.CurrentPlayer+(string)"_hSI", string.Empty);;
+		string inventoryString = PlayerSaveSystem.getInstance().getStringData(PlayerSystem.CurrentPlayer+"_hSI", string.Empty);
 		
 		LogUtil.Log("Load Inventory Data: "+inventoryString);
 		
