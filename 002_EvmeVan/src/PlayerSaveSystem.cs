@@ -272,8 +272,7 @@ public class PlayerSaveSystem : MonoBehaviour
 		{
 			return;
 		}
-		string _currentTimes = DateTime.Now.Ticks.ToString();
-		setStringData("aDateh", _currentTimes);			
+		setStringData("aDateh", DateTime.Now.Ticks.ToString());			
 		// save part
 		PlayerPrefs.Save();
 		
@@ -372,8 +371,7 @@ public class PlayerSaveSystem : MonoBehaviour
 		data =	m_gameDatas[PlayerSystem.CurrentPlayer + "_hSI"];
 		PlayerPrefs.SetString(PlayerSystem.CurrentPlayer + "_hSI", data);
 
-		string _currentTimes = DateTime.Now.Ticks.ToString();
-		setStringData("aDateh", _currentTimes);			
+		setStringData("aDateh", DateTime.Now.Ticks.ToString());			
 		// save part
 		PlayerPrefs.Save();
 	}
@@ -403,7 +401,7 @@ public class PlayerSaveSystem : MonoBehaviour
 		if (GameSystem.CurrentScene != GlobalDefination.Scene.GAME_OTW_MAIN) 
 		{
 			m_isChangingProgress = true;
-			PluginAgent.Instance.callDialogBox(StringTable.getString (323), StringTable.getString (324), StringTable.getString (49), this.onUseNewDiagDone, false); 
+			PluginAgent.Instance.callDialogBox(StringTable.getString (323), StringTable.getString (324), StringTable.getString (StringTableKey.OK), this.onUseNewDiagDone, false); 
 		}
 	}
 
