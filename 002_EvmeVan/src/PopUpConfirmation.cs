@@ -23,7 +23,7 @@ public class PopUpConfirmation : PopUpBase {
 	public override void readyThePop() {
 		if(m_btnYes != null) m_btnYes.setTextStr(StringTable.getString(80).ToUpper());
 		if(m_btnNo != null) m_btnNo.setTextStr(StringTable.getString(81).ToUpper());
-		if(m_btnOk != null) m_btnOk.setTextStr(StringTable.getString(49).ToUpper());
+		if(m_btnOk != null) m_btnOk.setTextStr(StringTable.getString(StringTableKey.OK).ToUpper());
 		base.readyThePop();
 		if(m_btnNo != null) m_btnNo.setAvailable(true);
 		m_callback = null;

@@ -5,7 +5,7 @@ public class PopUpCredit : PopUpConfirmation {
 		base.readyThePop();
 		
 		// set button str
-		m_btnYes.setTextStr(StringTable.getString(49));
+		m_btnYes.setTextStr(StringTable.getString(StringTableKey.OK));
 		
 		// set credit string
 		setTextMessage(string.Format(StringTable.getString(127), GameSystem.getInstance().m_versionName));

@@ -92,7 +92,7 @@ public class PopUpFreeGold : PopUpBase
 			}
 			else
 			{
-				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(49), null, true);
+				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(StringTableKey.OK), null, true);
 			}
 		}
 	}
