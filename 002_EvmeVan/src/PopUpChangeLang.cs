@@ -32,15 +32,15 @@ public class PopUpChangeLang : PopUpBase {
 		int _id = m_langButtons.FindIndex(ni => ni.m_correspondingId == chosenLang);
 		m_highlightObj.localPosition = m_langButtons[_id].m_transform.localPosition - Vector3.forward;
 		
-		m_titleText.text = StringTable.getString(257);
+		m_titleText.text = StringTable.getString(StringTableKey.CHANGE_LANG);
 	}
 	//********** end **********//
 	
 	
 	//********** button events **********//
-	private void onClickedLanguageButton(SpriteButtonLanguage _buttons) {
-		chosenLang = _buttons.m_correspondingId;
-		m_highlightObj.localPosition = _buttons.m_transform.localPosition - Vector3.forward;
+	private void onClickedLanguageButton(SpriteButtonLanguage _button) {
+		chosenLang = _button.m_correspondingId;
+		m_highlightObj.localPosition = _button.m_transform.localPosition - Vector3.forward;
 	}
 	
 	public void onChangeLangConfirm() {
