@@ -101,10 +101,10 @@ public class PopUpEndGame : PopUpBase
 		if (PlayerSystem.getInstance().getGameData().isHiveBoostsEnable(HiveBoostId.Supreme_07))
 		{
 			m_maxAlienScoreAnimation = true;
-			HiveBoostInGame hiveBoostVars = PlayerSystem.getInstance().getGameData().getHiveBoostVars(HiveBoostId.Supreme_07);
-			m_extraScorePercent = hiveBoostVars.m_floatVar1;
+			HiveBoostInGame scoreBoostVars = PlayerSystem.getInstance().getGameData().getHiveBoostVars(HiveBoostId.Supreme_07);
+			m_extraScorePercent = scoreBoostVars.m_floatVar1;
 			LogUtil.Log("Supreme 07 : " + m_extraScorePercent);
-			extraScore = (int)((float)score * m_extraScorePercent);
+			extraScore = (int)(score * m_extraScorePercent);
 		}
 		m_isHighScore = updateHighScores(score, extraScore);
 		m_bestResult.gameObject.SetActive(false);
@@ -119,10 +119,10 @@ public class PopUpEndGame : PopUpBase
 		if (PlayerSystem.getInstance().getGameData().isHiveBoostsEnable(HiveBoostId.Supreme_09))
 		{
 			m_maxAlienGoldAnimation = true;
-			HiveBoostInGame hiveBoostVars2 = PlayerSystem.getInstance().getGameData().getHiveBoostVars(HiveBoostId.Supreme_09);
-			m_extraGoldPercent = hiveBoostVars2.m_floatVar1;
-			m_goldReward += (int)((float)m_goldReward * m_extraGoldPercent);
-			m_goldBoosterReward += (int)((float)m_goldBoosterReward * m_extraGoldPercent);
+			HiveBoostInGame goldBoostVars = PlayerSystem.getInstance().getGameData().getHiveBoostVars(HiveBoostId.Supreme_09);
+			m_extraGoldPercent = goldBoostVars.m_floatVar1;
+			m_goldReward += (int)(m_goldReward * m_extraGoldPercent);
+			m_goldBoosterReward += (int)(m_goldBoosterReward * m_extraGoldPercent);
 			LogUtil.Log("Supreme 09 : " + m_extraGoldPercent);
 		}
 		updateBalance();
@@ -250,9 +250,9 @@ public class PopUpEndGame : PopUpBase
 		base.onShowActivePop();
 	}
 
-	protected bool updateHighScores(int _scores, int _extraHighScores)
+	protected bool updateHighScores(int _scores, int _extraScore)
 	{
-		uint total = (uint)(_scores + _extraHighScores);
+		uint total = (uint)(_scores + _extraScore);
 		if (total > int.MaxValue)
 		{
 			m_finalizeScore = int.MaxValue;
@@ -385,7 +385,7 @@ public class PopUpEndGame : PopUpBase
 		m_goldBooster.setGoldBoosterSprite();
 		m_goldBooster.setButtonEnabled(!boosterOn);
 		m_goldBoosterReward = 0;
-		m_goldBoosterReward = (int)((float)m_goldReward * 0.5f);
+		m_goldBoosterReward = (int)(m_goldReward * 0.5f);
 		updateGoldBoosterDisplay();
 		return m_goldBoosterReward;
 	}
