@@ -42,11 +42,11 @@ public class PopUpGooglePlay : PopUpBase
 		{
 			m_doneButton.setButtonEnabledDim(false);
 			m_button.setButtonEnabledDim(false);
-			GameAgent.Instance.connect(onLoginSucceed,true);
+			GameAgent.Instance.connect(onLoginResult,true);
 		}
 	}
 
-	private void onLoginSucceed(GSCode _result)
+	private void onLoginResult(GSCode _result)
 	{
 		if( _result != GSCode.OK )
 		{
@@ -89,9 +89,9 @@ public class PopUpGooglePlay : PopUpBase
 		yield return null;
 	}
 
-	private void refreshPopUp(bool _yes)
+	private void refreshPopUp(bool _isLoggedIn)
 	{
-		if( _yes )
+		if( _isLoggedIn )
 		{
 			m_button.setTexture(false);
 			if( LocalizationSystem.getCurrentLanguage() == LocalizationSystem.Languages.ENGLISH )
