@@ -60,10 +60,10 @@ public class PopUpHighScore: PopUpBase
 		{
 			m_fpBtn.setTexture(true);
 			m_hiveBtn.setTexture(false);
-			PlayerHighScore.fpHighScoreEntry[] fpHighScroeEntry = PlayerSystem.getInstance().getHighScores().getAllHighScoresFP();
-			for( int i = 0 ; i < fpHighScroeEntry.Length ; ++i )
+			PlayerHighScore.fpHighScoreEntry[] fpHighScores = PlayerSystem.getInstance().getHighScores().getAllHighScoresFP();
+			for( int i = 0 ; i < fpHighScores.Length ; ++i )
 			{
-				m_highScoreLists[i].showHighScoreFP( fpHighScroeEntry[i] );
+				m_highScoreLists[i].showHighScoreFP( fpHighScores[i] );
 				index++;
 			}
 		}
@@ -71,10 +71,10 @@ public class PopUpHighScore: PopUpBase
 		{
 			m_fpBtn.setTexture(false);
 			m_hiveBtn.setTexture(true);
-			PlayerHighScore.highScoreEntry[] highScroeEntry = PlayerSystem.getInstance().getHighScores().getAllHighScores();
-			for( int i = 0 ; i < highScroeEntry.Length ; ++i )
+			PlayerHighScore.highScoreEntry[] highScores = PlayerSystem.getInstance().getHighScores().getAllHighScores();
+			for( int i = 0 ; i < highScores.Length ; ++i )
 			{
-				m_highScoreLists[i].showHighScore( highScroeEntry[i] );
+				m_highScoreLists[i].showHighScore( highScores[i] );
 				index++;
 			}
 		}
