@@ -71,18 +71,18 @@ public class PopUpLevelUp : PopUpBase
 
 	protected void setLevelNumbers(int _level)
 	{
-		int temp1 = _level / 10;
-		int temp2 = _level % 10;
+		int tens = _level / 10;
+		int ones = _level % 10;
 
-		if( temp1 > 0 )
+		if( tens > 0 )
 		{
-			m_text1.setSprite("combo_number_" + temp1);
+			m_text1.setSprite("combo_number_" + tens);
 			m_text2.gameObject.SetActive(true);
-			m_text2.setSprite("combo_number_" + temp2);
+			m_text2.setSprite("combo_number_" + ones);
 		}
 		else
 		{
-			m_text1.setSprite("combo_number_" + temp2);
+			m_text1.setSprite("combo_number_" + ones);
 			m_text2.gameObject.SetActive(false);
 		}
 
