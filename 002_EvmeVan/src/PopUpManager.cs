@@ -82,7 +82,7 @@ public class PopUpManager : MonoSingleton<PopUpManager>
 	
 	public PopUpBase stackPop ( GlobalDefination.PopType _popType )
 	{
-		GameObject _popObj = initPopByName(_popType.ToString()) as GameObject;
+		GameObject _popObj = initPopByName(_popType.ToString());
 		_popObj.SetActive(true);
 		_popObj.name = _popType.ToString();						// setup object name
 		PopUpBase _thePopUp = _popObj.GetComponent<PopUpBase>();		// get PopUpBase Component
@@ -98,7 +98,7 @@ public class PopUpManager : MonoSingleton<PopUpManager>
 
 	public PopUpBase openPop( GlobalDefination.PopType _popType, GlobalDefination.PopInsertType _popInsertType = GlobalDefination.PopInsertType.QUEUE )
 	{
-		GameObject _popObj = initPopByName(_popType.ToString()) as GameObject;
+		GameObject _popObj = initPopByName(_popType.ToString());
 		_popObj.name = _popType.ToString();						// setup object name
 		PopUpBase _thePopUp = _popObj.GetComponent<PopUpBase>();		// get PopUpBase Component
 		_popObj.transform.parent = m_transform;
@@ -197,7 +197,7 @@ public class PopUpManager : MonoSingleton<PopUpManager>
 		m_mask.GetComponent<Renderer>().material.mainTexture = _blackTexture;
         m_mask.SetActive(false);
 
-        m_wormholeMask = (GameObject) Instantiate(m_mask);
+        m_wormholeMask = Instantiate(m_mask);
         m_wormholeMask.SetActive(false);
         m_wormholeMask.GetComponent<Renderer>().material.color = new Color(1,1,1,0);
         m_wormholeMask.transform.parent = MonoSingleton<PopUpManager>.Instance.m_transform;
