@@ -25,7 +25,7 @@ public partial class TileScript : MonoBehaviour
 	{
 		m_renderer = gameObject.GetComponent<Renderer>();
 		m_transform = gameObject.transform;
-		m_filter = gameObject.GetComponent <MeshFilter>() as MeshFilter;
+		m_filter = gameObject.GetComponent <MeshFilter>();
 	}
 
 	void Start()
@@ -134,8 +134,8 @@ public partial class TileScript : MonoBehaviour
 
 	void onPlayFlyTail()
 	{
-		GameObject m_effect = EffectSystem.addMaxAlienFlyEffect(m_transform.position);
-        m_effect.transform.parent = m_transform;
+		GameObject effect = EffectSystem.addMaxAlienFlyEffect(m_transform.position);
+        effect.transform.parent = m_transform;
 	}
     
 	public void StartAnimateBugFreezePower()
@@ -340,10 +340,10 @@ public partial class TileScript : MonoBehaviour
 
 	public void showCombineEffect()
 	{
-		GameObject m_effect = EffectSystem.addCombineEffect (m_type, m_transform.position);
+		GameObject effect = EffectSystem.addCombineEffect (m_type, m_transform.position);
 		if (m_type != CELL_TYPE.MINE_DAY && m_type != CELL_TYPE.BUG_DAY_FROZE && m_type != CELL_TYPE.FRUIT_04) 
 		{
-			m_effect.transform.parent = m_transform;
+			effect.transform.parent = m_transform;
 		}
 	}
 

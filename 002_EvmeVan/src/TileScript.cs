@@ -105,7 +105,7 @@ public partial class TileScript : MonoBehaviour
 		{
 			stopAnimationIfAny(true);
 			
-			m_freezedObj=Instantiate(_prefab) as GameObject;
+			m_freezedObj=Instantiate(_prefab);
 			m_freezedObj.transform.parent=m_transform.parent;
 			m_freezedObj.transform.position=m_transform.position + new Vector3(0.0f,0.0f,-1.0f);
 			m_freezedObj.transform.localScale=m_transform.localScale;
@@ -132,7 +132,7 @@ public partial class TileScript : MonoBehaviour
 
 		if (m_multiplier > 1) {
 			if (m_freezedObj == null) {
-				m_freezedObj = Instantiate (_prefab) as GameObject;
+				m_freezedObj = Instantiate (_prefab);
 				m_freezedObj.transform.localScale = m_transform.localScale;
 				m_freezedObj.transform.parent = m_transform;
 				m_freezedObj.transform.position = m_transform.position + new Vector3 (0.0f, 0.0f, -1.0f);
