@@ -132,8 +132,7 @@ public class PopUpShop : PopUpBase
 		LogUtil.Log("onShopItemClick: " + _shopId);
 		if (m_currentSelectedId != ShopId.NONE)
 		{
-			SpriteButtonShopEntry shopButtonWithId2 = getShopButtonWithId(m_currentSelectedId);
-			shopButtonWithId2.showBuyIcon(false);
+			getShopButtonWithId(m_currentSelectedId).showBuyIcon(false);
 			if (m_currentSelectedId != _shopId)
 			{
 				m_currentSelectedId = ShopId.NONE;
@@ -159,21 +158,19 @@ public class PopUpShop : PopUpBase
 			}
 			else
 			{
-				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(49), null, true);
+				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(StringTableKey.OK), null, true);
 			}
 		}
 		else if (shopEntryById.m_itemPriceType == ShopPriceType.GOLD && !PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, shopEntryById.m_itemPriceAmount))
 		{
 			PopUpConfirmation popUpConfirmation = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_CONFIRMATION, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpConfirmation;
 			popUpConfirmation.setTheCallback(onConfirmGotoGoldTab);
-			string text = StringTable.getString(62);
-			popUpConfirmation.setTextMessage(text.ToUpper());
+			popUpConfirmation.setTextMessage(StringTable.getString(62).ToUpper());
 		}
 		else
 		{
 			m_currentSelectedId = shopEntryById.m_shopId;
-			SpriteButtonShopEntry shopButtonWithId = getShopButtonWithId(m_currentSelectedId);
-			shopButtonWithId.showBuyIcon(true);
+			getShopButtonWithId(m_currentSelectedId).showBuyIcon(true);
 		}
 	}
 
@@ -260,14 +257,12 @@ public class PopUpShop : PopUpBase
 				GameSystem.getInstance().m_popInPop.setTheContents(array);
 				GameSystem.getInstance().m_popInPop.startAnimate();
 				ShopSystem.getInstance().onBuyShopItemSuccess(m_currentSelectedId);
-				SpriteButtonShopEntry shopButtonWithId = getShopButtonWithId(m_currentSelectedId);
-				shopButtonWithId.updateShopLimitBuy(true);
+				getShopButtonWithId(m_currentSelectedId).updateShopLimitBuy(true);
 				onFinishPurchaseWithoutSave();
 			}
 			else if (!ShopSystem.getInstance().isShopCanMakePayment)
 			{
-				string message = StringTable.getString(63);
-				PluginAgent.Instance.callDialogBox(string.Empty, message, StringTable.getString(49), null, true);
+				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(63), StringTable.getString(StringTableKey.OK), null, true);
 			}
 			else if (GameSystem.getInstance().checkInternetConnection(true))
 			{
@@ -366,8 +361,7 @@ public class PopUpShop : PopUpBase
 
 	public void setShopIdEnabled(ShopId _shopId, bool _enable)
 	{
-		SpriteButtonShopEntry shopButtonWithId = getShopButtonWithId(_shopId);
-		shopButtonWithId.setAvailable(_enable);
+		getShopButtonWithId(_shopId).setAvailable(_enable);
 	}
 
 	public Vector3 getShopIdPosition(ShopId _shopId)
@@ -424,10 +418,9 @@ public class PopUpShop : PopUpBase
 			int num = _shopEntry.m_itemAmount;
 			if (_shopEntry.m_itemId == ItemID.GOLD)
 			{
-				bool isGoldBooster = PlayerSystem.getInstance().getSetting().isGoldBoosterOn();
-				if (isGoldBooster)
+				if (PlayerSystem.getInstance().getSetting().isGoldBoosterOn())
 				{
-					num += (int)((float)num * 0.5f);
+					num += (int)(num * 0.5f);
 				}
 			}
 			GameSystem.getInstance().m_popInPop.setTheContents(_shopEntry.m_itemId, num);
