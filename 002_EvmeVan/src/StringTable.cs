@@ -13,9 +13,9 @@ public class StringTable
 	{
 		m_Strings = new List<string>();
 		
-		TextAsset events =  LocalizationSystem.getStrTable("stringtable") as TextAsset;
+		TextAsset tableAsset =  LocalizationSystem.getStrTable("stringtable") as TextAsset;
 		
-		StringReader sr = new StringReader(events.text);
+		StringReader sr = new StringReader(tableAsset.text);
 		string strLine = null;
 		
 		while (true)
@@ -48,9 +48,9 @@ public class StringTable
 	public static void switchLang()
 	{
 		resetCache();
-		TextAsset events =  LocalizationSystem.getStrTable("stringtable") as TextAsset;
+		TextAsset tableAsset =  LocalizationSystem.getStrTable("stringtable") as TextAsset;
 		
-		StringReader sr = new StringReader(events.text);
+		StringReader sr = new StringReader(tableAsset.text);
 		string strLine = null;
 		
 		while (true)
