@@ -78,9 +78,9 @@ public class achievementEntry
 		
 		for(int i= 0; i < eventDetails.Length; i++)
 		{
-			string[] 	eventDetailStr 	= eventDetails[i].ToString().Split('*');
+			string[] 	eventDetailStr 	= eventDetails[i].Split('*');
 			
-			int			idx				= m_achievementEvents.FindIndex(ni => ni.m_achievementEventId == eventDetailStr[0].ToString());
+			int			idx				= m_achievementEvents.FindIndex(ni => ni.m_achievementEventId == eventDetailStr[0]);
 			
 			if(idx != -1)
 			{
@@ -104,9 +104,9 @@ public class achievementEntry
 		
 		for(int i= 0; i < eventDetails.Length; i++)
 		{
-			string[] 	eventDetailStr 	= eventDetails[i].ToString().Split('%');
+			string[] 	eventDetailStr 	= eventDetails[i].Split('%');
 			
-			int			idx				= m_achievementEvents.FindIndex(ni => ni.m_achievementEventId == eventDetailStr[0].ToString());
+			int			idx				= m_achievementEvents.FindIndex(ni => ni.m_achievementEventId == eventDetailStr[0]);
 			
 			if(idx != -1)
 			{
@@ -150,7 +150,7 @@ public class achievementEntry
 			
 			if(tmpVal > 1.0f)	tmpVal = 1.0f;
 			
-			GameAgent.Instance.reportAchievement(ACHIEVEMENT_PREFIX+(string)m_achievementEvents[i].m_achievementEventId, tmpVal, null);
+			GameAgent.Instance.reportAchievement(ACHIEVEMENT_PREFIX+m_achievementEvents[i].m_achievementEventId, tmpVal, null);
 		}
 	}
 	
