@@ -40,7 +40,7 @@ public class GameSystem : MonoBehaviour
 	// the hive HUD while IN_GAME (UiPanel sets it), else null
 	public static UiPanel InGamePanel { get; set; }
 
-	// the vertical camera shift for the device's aspect ratio: the screens are laid out for 640x960, which this build keeps
+	// the vertical camera shift for the device's aspect ratio: none, the screens keep their 640x960 layout
 	public static float CameraYMovement
 	{
 		get { return 0f; }

@@ -46,7 +46,7 @@ public class PlayerMetaData
 		}
 	}
 
-	// every counter the game reads; the achievement ids are placeholders like the leaderboard ids
+	// every counter the game reads
 	protected void initAchievementData()
 	{
 		m_version = 1;

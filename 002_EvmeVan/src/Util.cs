@@ -132,7 +132,7 @@ public static class Util
 		return "Textures/";
 	}
 
-	// a blank sprite stands in where the art is missing
+	// a blank sprite when no art of that name is found
 	public static Sprite getSpriteByName(string _name, bool _isLocalized)
 	{
 		Sprite sprite = Resources.Load<Sprite>(getTextureUsePath() + _name);
