@@ -51,7 +51,7 @@ public class GameSystem : MonoBehaviour
 		if (m_instance == null)
 		{
 			GameObject objPrefab = Resources.Load("Prefab/GameSystem") as GameObject;
-			GameObject obj = GameObject.Instantiate(objPrefab) as GameObject;
+			GameObject obj = GameObject.Instantiate(objPrefab);
 			obj.name = "GameSystem";
 		}
 

@@ -81,7 +81,7 @@ public class SpriteButtonShopEntry : SpriteButtonBasic
 		ShopEntry entry = getShopEntry();
 		m_txtDescription.text = StringTable.getString(entry.m_itemNameId + 1);
 		if (isGoldBoosted(entry, _goldBoost))
-			m_txtDescription.text += " (" + (entry.m_itemAmount + (int)((float)entry.m_itemAmount * GOLD_BOOSTER_BONUS)).ToString("N0") + ")";
+			m_txtDescription.text += " (" + (entry.m_itemAmount + (int)(entry.m_itemAmount * GOLD_BOOSTER_BONUS)).ToString("N0") + ")";
 	}
 
 	// the buys left (-1: no limit, nothing shown); none left: the entry greys out
