@@ -158,7 +158,7 @@ public class GameSystem : MonoBehaviour
 
 		if (_showMsg)
 		{
-			PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(322), StringTable.getString(49), null, true);
+			PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(322), StringTable.getString(StringTableKey.OK), null, true);
 		}
 		return false;
 	}
@@ -229,7 +229,7 @@ public class GameSystem : MonoBehaviour
 	public static void showMoreGames()
 	{
 		getInstance().m_showMoreGames = true;
-		MonoSingleton<PopUpManager>.Instance.startMaskFadeInScreen(getInstance().onMoreGamesMaskFadeIn, 0.2f, 0.5f, StringTable.getString(12));
+		MonoSingleton<PopUpManager>.Instance.startMaskFadeInScreen(getInstance().onMoreGamesMaskFadeIn, 0.2f, 0.5f, StringTable.getString(StringTableKey.SUPREME_ORGANIZATION_WORKING));
 	}
 
 	private void onMoreGamesMaskFadeIn()
@@ -276,11 +276,11 @@ public class GameSystem : MonoBehaviour
 			MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.ITEMS_PURCHASED);
 			PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, SHARE_GOLD);
 			PlayerSystem.getInstance().saveAfterShop();
-			PluginAgent.Instance.callDialogBox(string.Empty, string.Format(StringTable.getString(54), SHARE_GOLD), StringTable.getString(49), null, true);
+			PluginAgent.Instance.callDialogBox(string.Empty, string.Format(StringTable.getString(54), SHARE_GOLD), StringTable.getString(StringTableKey.OK), null, true);
 		}
 		else
 		{
-			PluginAgent.Instance.callDialogBox(StringTable.getString(47), StringTable.getString(128), StringTable.getString(49), null, true);
+			PluginAgent.Instance.callDialogBox(StringTable.getString(47), StringTable.getString(128), StringTable.getString(StringTableKey.OK), null, true);
 		}
 	}
 }

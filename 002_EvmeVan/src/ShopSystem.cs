@@ -136,7 +136,7 @@ public class ShopSystem
 		m_isPurchasing = true;
 		m_purchasingEntry = entry;
 		m_purchaseCallback = _callback;
-		MonoSingleton<PopUpManager>.Instance.startMaskFadeInScreen(null, 0.2f, 0.5f, StringTable.getString(12));
+		MonoSingleton<PopUpManager>.Instance.startMaskFadeInScreen(null, 0.2f, 0.5f, StringTable.getString(StringTableKey.SUPREME_ORGANIZATION_WORKING));
 
 		// services are kept for ever, goods are consumed to be bought again
 		if(entry.m_itemType == ShopItemType.SERVICE)
@@ -186,13 +186,13 @@ public class ShopSystem
 
 	protected void showPurchaseFailed(string _msg)
 	{
-		PluginAgent.Instance.callDialogBox(string.Empty, string.Format(StringTable.getString(308), _msg), StringTable.getString(49), null, true);
+		PluginAgent.Instance.callDialogBox(string.Empty, string.Format(StringTable.getString(308), _msg), StringTable.getString(StringTableKey.OK), null, true);
 	}
 
 	public void triggerRestorePurchases()
 	{
 		m_isRestoring = true;
-		MonoSingleton<PopUpManager>.Instance.startMaskFadeInScreen(null, 0.2f, 0.5f, StringTable.getString(12));
+		MonoSingleton<PopUpManager>.Instance.startMaskFadeInScreen(null, 0.2f, 0.5f, StringTable.getString(StringTableKey.SUPREME_ORGANIZATION_WORKING));
 
 		IAPAgent.Instance.restorePurchases(onRestoreDone);
 	}
@@ -220,7 +220,7 @@ public class ShopSystem
 		m_isRestoring = false;
 		MonoSingleton<PopUpManager>.Instance.startMaskFadeOutScreen(0.3f);
 
-		PluginAgent.Instance.callDialogBox(StringTable.getString(5), message, StringTable.getString(49), null, true);
+		PluginAgent.Instance.callDialogBox(StringTable.getString(StringTableKey.RESTORE), message, StringTable.getString(StringTableKey.OK), null, true);
 	}
 	#endregion
 
