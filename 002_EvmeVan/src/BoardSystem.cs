@@ -823,7 +823,7 @@ public class BoardSystem : BaseBoardSystem
 				PopUpShop popComv = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_SHOP_NOT_ENOUGH_GOLD, GlobalDefination.PopInsertType.QUEUE) as PopUpShop;
 				popComv.setShopTabType(GlobalDefination.ShopTabType.GOLD);
 				popComv.setTheCallback(m_uiPanelScript.onRefreshUiPanel);
-				popComv.setTxtMsg(StringTable.getString(77).ToUpper());
+				popComv.setTxtMsg(StringTable.getString(StringTable.RD_ENUM.RD_NOT_ENOUGH_GOLD).ToUpper());
 				popComv.setCloseCallback(onEndGameShopDone);
 				popComv.setOpenPlace(PopUpShop.ShopOpenPlace.HIVE_2NDLIFE);
 			}

@@ -120,7 +120,7 @@ public class BoostMenu : BeginGame
 				PopUpShop popUpShop = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_SHOP_NOT_ENOUGH_GOLD, GlobalDefination.PopInsertType.QUEUE) as PopUpShop;
 				popUpShop.setShopTabType(GlobalDefination.ShopTabType.GOLD);
 				popUpShop.setTheCallback(new GlobalDefination.onVoidFunction(this.onRefreshFromShop));
-				popUpShop.setTxtMsg(StringTable.getString(77).ToUpper());
+				popUpShop.setTxtMsg(StringTable.getString(StringTable.RD_ENUM.RD_NOT_ENOUGH_GOLD).ToUpper());
 				popUpShop.setOpenPlace(PopUpShop.ShopOpenPlace.HIVE_BOOST);
 				MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.ERROR_TILE);
 			}
@@ -182,7 +182,7 @@ public class BoostMenu : BeginGame
 		}
 		else
 		{
-			PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(49), null, true);
+			PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(StringTableKey.OK), null, true);
 		}
 	}
 

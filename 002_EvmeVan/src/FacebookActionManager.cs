@@ -111,7 +111,7 @@ public class FacebookActionManager : MonoBehaviour
 		}
 		else 
 		{
-			PluginAgent.Instance.callDialogBox(StringTable.getString(47), StringTable.getString(128), StringTable.getString(49), null, true);
+			PluginAgent.Instance.callDialogBox(StringTable.getString(47), StringTable.getString(128), StringTable.getString(StringTableKey.OK), null, true);
 		}
 	}
 

@@ -1082,7 +1082,7 @@ public class FastPaceBoard : BaseBoardSystem
             MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.ERROR_TILE);
             PopUpShop _shopTemp = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_SHOP_NOT_ENOUGH_GOLD, GlobalDefination.PopInsertType.QUEUE) as PopUpShop;
             _shopTemp.setShopTabType(GlobalDefination.ShopTabType.GOLD);
-            _shopTemp.setTxtMsg(StringTable.getString(77).ToUpper());
+            _shopTemp.setTxtMsg(StringTable.getString(StringTable.RD_ENUM.RD_NOT_ENOUGH_GOLD).ToUpper());
             _shopTemp.setCloseCallback(show2ndChancePopUp);
             _shopTemp.setOpenPlace(PopUpShop.ShopOpenPlace.BLITZ_2NDLIFE);
         }

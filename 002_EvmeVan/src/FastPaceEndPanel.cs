@@ -141,14 +141,14 @@ public class FastPaceEndPanel : MonoBehaviour
 		if(_result)
 		{
 			AudioManager.Instance.PlaySoundEffect(Audio.ITEMS_PURCHASED);
-			PluginAgent.Instance.callDialogBox(string.Empty, string.Format(StringTable.getString(54), 200), StringTable.getString(49), onShareFacebookSuccess, true);
+			PluginAgent.Instance.callDialogBox(string.Empty, string.Format(StringTable.getString(54), 200), StringTable.getString(StringTableKey.OK), onShareFacebookSuccess, true);
 			m_shareFbButton.setButtonEnabledDim(false);
 			PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, 200);
 			PlayerSystem.getInstance().saveAfterShop();
 		}
 		else
 		{
-			PluginAgent.Instance.callDialogBox(StringTable.getString(47), StringTable.getString(128), StringTable.getString(49), null, true);
+			PluginAgent.Instance.callDialogBox(StringTable.getString(47), StringTable.getString(128), StringTable.getString(StringTableKey.OK), null, true);
 		}
 	}	
 

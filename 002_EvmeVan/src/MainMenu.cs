@@ -254,7 +254,7 @@ public class MainMenu : MonoBehaviour
             else {
                 PluginAgent.Instance.callDialogBox(string.Empty, 
                                                    StringTable.getString(244), 
-                                                   StringTable.getString(49), 
+                                                   StringTable.getString(StringTableKey.OK), 
                                                    null, true);
             }
 		}

@@ -468,7 +468,7 @@ public class PopUpShop : PopUpBase
 	protected void onShopCoreWormholeInfoClick()
 	{
 		PopUpHelp popUpHelp = MonoSingleton<PopUpManager>.Instance.openPop(GlobalDefination.PopType.POP_HELP, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpHelp;
-		popUpHelp.setPageNum(5);
+		popUpHelp.setPageNum(PopUpHelp.CORE_WORMHOLE_PAGE);
 		popUpHelp.setFlipPage(false);
 	}
 
